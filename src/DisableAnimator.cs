@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class DisableAnimator : MonoBehaviour
+{
+    Animator animator;
+    Animation animationA;
+    
+    void Awake()
+    {
+        animator = GetComponent<Animator>();
+        animationA = gameObject.animation;
+    }
+    
+    public void disableAnimator()
+    {
+        // Skips the Animator when the component is missing or already disabled.
+        if (animator != null && animator.enabled)
+        {
+            animator.enabled = false;
+        }
+        
+        if (animation != null)
+        {
+            animationA.enabled = false;
+        }
+    }
+    
+    public void Suicide()
+    {
+        // The object keeps running for 0.1 seconds before removal.
+        Destroy(gameObject, 0.1f);
+    }
+}

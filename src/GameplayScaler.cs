@@ -1,0 +1,61 @@
+using UnityEngine;
+
+public class GameplayScaler : MonoBehaviour
+{
+
+    // Transform's pointer
+    private Transform m_tranform;
+    private static float BASE_WIDTH = 480f;
+    private static float BASE_HEIGHT = 800f;
+    private float baseRatio;
+    private float percentScale;
+
+    public enum ScalePolicy
+    {
+        WIDTH_ONLY, HEIGHT_ONLY, BOTH_SIDE
+    }
+    public ScalePolicy scalePolicy;
+    void Awake()
+    {
+        
+        m_tranform = transform;
+        setScale();
+
+        
+    }
+
+    void setScale()
+    {
+        // Width the screen would have at the 480x800 reference aspect; percentScale compares the
+        // real width to it. Example: 720x1280 gives 768 and 0.9375.
+        baseRatio = BASE_WIDTH / BASE_HEIGHT * Screen.height;
+        percentScale = Screen.width / baseRatio;
+        
+        float ratio = (float)Screen.width / (float)Screen.height;
+        float h = Camera.main.orthographicSize;
+        float w = h * ratio;
+
+        // Half the visible width is orthographicSize times the aspect; each wall sits 0.1 inside
+        // its screen edge.
+        GameplayController.LeftWall = -w + 0.1f;
+        GameplayController.RightWall = w - 0.1f;
+
+        switch (scalePolicy)
+        {
+            case ScalePolicy.BOTH_SIDE:
+                // Only this policy publishes scaleRate.
+                GameplayController.scaleRate = percentScale;
+                // Multiplies the current scale, so this must run once per object.
+                m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
+                break;
+            case ScalePolicy.HEIGHT_ONLY:
+                percentScale = (float)Screen.height / baseRatio;
+                m_tranform.localScale = new Vector3(m_tranform.localScale.x, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
+                break;
+            case ScalePolicy.WIDTH_ONLY:
+                percentScale = (float)Screen.width / baseRatio;
+                m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y, m_tranform.localScale.z);
+                break;
+        }
+    }
+}

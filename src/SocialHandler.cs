@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SocialHandler : MonoBehaviour {
+	public Button BTN_Facebook;
+	public Button BTN_Twitter;
+	public static SocialHandler instance;
+	void Start () {
+		instance = this;
+		if(SocialController.instance==null){
+			SocialController.instance = new SocialController ();
+		}
+	}
+
+	public void Button_Invite () {
+		PelneVia.pelneVia.SendEvent("Invite Facebook Friend","Social");
+		GameSlyce.InviteHandler.instance.StartInviting();
+	}
+	public void PrepairShareButtons(){
+	}
+	public void Button_ShareFB(){
+		SocialController.instance.PostFB();
+		PelneVia.pelneVia.SendEvent("Share Facebook","Social");
+	}
+	public void Button_ShareTwitter(){
+		SocialController.instance.PostTwitter();
+		PelneVia.pelneVia.SendEvent("Share Twiter","Social");
+	}
+	public void Button_Rate(){
+		PelneVia.pelneVia.Rate();
+		GameSceneController.instance.HideRateMenu();
+		Utilities.PlayerPrefs.SetBool("Rated",true);
+		Utilities.PlayerPrefs.Flush();
+		PelneVia.pelneVia.SendEvent("popup-rating","Social");
+	}
+	public void Button_RateLater(){
+		GameSceneController.instance.HideRateMenu();
+	}
+}
