@@ -463,7 +463,7 @@ public class Bubble : MonoBehaviour
 		gameplayController.AnnounceDefeated();
 	}
 
-	public IEnumerator Kill(Vector3 lowestPosition, int killLength)
+	public IEnumerator Kill(Vector3 lowestPosition, int killLength = 0)
 	{
 		isMoving = false;
 		markedToKill = true;

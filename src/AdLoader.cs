@@ -1,0 +1,4 @@
+public static class AdLoader
+{
+	public static string RateLinkANDROID = string.Empty;
+}

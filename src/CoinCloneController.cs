@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CoinCloneController : MonoBehaviour
+{
+	public Transform targetPosition;
+
+	public void StartMoving() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomToggle : MonoBehaviour
+{
+	public void SetToggle(bool isOn) { }
+}

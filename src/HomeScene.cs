@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HomeScene : MonoBehaviour
+{
+	public static HomeScene home;
+	public Configurations.State state;
+}
