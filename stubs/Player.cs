@@ -31,6 +31,8 @@ namespace UnityEngine
 		public static TextWriter Out = Console.Out;
 		public static readonly List<string> Log = new List<string>();
 		public static bool QuitRequested;
+		/// <summary>The frames an asynchronous scene load takes.</summary>
+		public static int AsyncFrames = 10;
 		public static bool InternetReachable = true;
 		public static DeviceOrientation Orientation = DeviceOrientation.Portrait;
 
@@ -41,7 +43,7 @@ namespace UnityEngine
 		static readonly List<(float at, Object obj)> doomed = new List<(float, Object)>();
 		static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
 		static int loading, frame;
-		static int pendingScene = -1;
+		static int pendingScene = -1, pendingFrame;
 		static AsyncOperation pendingOperation;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -66,6 +68,7 @@ namespace UnityEngine
 			}
 			pendingScene = index;
 			pendingOperation = operation;
+			pendingFrame = frame + (operation == null ? 0 : AsyncFrames);
 		}
 
 		/// <summary>Replaces the scene objects by the ones the scene's builder makes; objects kept on load stay.</summary>
@@ -124,7 +127,7 @@ namespace UnityEngine
 				DestroyNow(d.obj);
 			}
 			Input.EndFrame();
-			if (pendingScene >= 0)
+			if (pendingScene >= 0 && frame >= pendingFrame)
 			{
 				int index = pendingScene;
 				AsyncOperation operation = pendingOperation;
@@ -495,8 +498,8 @@ namespace UnityEngine
 							case SpriteRenderer x: sb.Append("  sprite=").Append(x.sprite?.name ?? "-").Append(x.enabled ? "" : " (hidden)"); break;
 							case Button x: sb.Append(x.interactable ? "  [button]" : "  [button, not interactable]"); break;
 							case Slider x: sb.Append($"  slider={x.value:0.##}"); break;
-							case Animator x when x.state != null: sb.Append("  animator=").Append(x.state); break;
-							case Animation x when x.state != null: sb.Append("  animation=").Append(x.state); break;
+							case Animator x when !string.IsNullOrEmpty(x.state): sb.Append("  animator=").Append(x.state); break;
+							case Animation x when !string.IsNullOrEmpty(x.state): sb.Append("  animation=").Append(x.state); break;
 						}
 					}
 					sb.AppendLine();

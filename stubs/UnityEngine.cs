@@ -361,9 +361,9 @@ namespace UnityEngine
 			Player.Print("[animation] " + Player.PathOf(transform) + ": " + clip);
 			return true;
 		}
-		public bool Play() => Play(state ?? "default");
+		public bool Play() => Play(string.IsNullOrEmpty(state) ? "default" : state);
 		public void Stop() => state = null;
-		public bool isPlaying => state != null;
+		public bool isPlaying => !string.IsNullOrEmpty(state);
 	}
 
 	public static class AudioListener
@@ -393,6 +393,6 @@ namespace UnityEngine
 			isPlaying = false;
 			Player.Print("[music] stop " + clip?.name);
 		}
-		public void PlayOneShot(AudioClip oneShot) => Player.Print("[sound] " + oneShot?.name);
+		public void PlayOneShot(AudioClip oneShot) => Player.Print("[sound] " + oneShot?.name + (AudioListener.volume != 1f ? " at volume " + AudioListener.volume : ""));
 	}
 }

@@ -1,0 +1,10 @@
+// LevelSelect as its scene file would hold it.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void LevelSelect()
+	{
+		MainCamera();
+	}
+}

@@ -1,0 +1,10 @@
+// The Play scene as its scene file would hold it.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void Play()
+	{
+		MainCamera();
+	}
+}
