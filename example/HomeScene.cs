@@ -38,6 +38,8 @@ public static partial class Scenes
 		Btn(canvas, "MoreAppShow", ads, "MoreAppShow");
 		Btn(canvas, "ExitOK", ads, "ExitOK");
 
+		Cart(canvas, null);
+
 		SocialHandler social = Panel("SocialHandler", canvas).Add<SocialHandler>();
 		social.BTN_Facebook = Btn(social.transform, "BTN_Facebook", social, "Button_ShareFB");
 		social.BTN_Twitter = Btn(social.transform, "BTN_Twitter", social, "Button_ShareTwitter");

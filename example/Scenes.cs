@@ -115,11 +115,86 @@ public static partial class Scenes
 		clips.musicSource.loop = true;
 
 		GameObject art = Make("BubblePrefabManager");
-		art.Add<BubblePrefabManager>();
+		BubblePrefabs(art.Add<BubblePrefabManager>());
 		SpriteManager sprites = art.Add<SpriteManager>();
 		sprites.BubbleSprites = new[] { Art("bubble_blue"), Art("bubble_red"), Art("bubble_yellow"), Art("bubble_green"), Art("bubble_purple") };
 		sprites.helps = new Sprite[sprites.descs.Length];
 		for (int i = 0; i < sprites.helps.Length; i++) sprites.helps[i] = Art("help_" + (Configurations.BoosterItem)i);
+	}
+
+	/// <summary>A prefab of a bubble kind: its sprite, named by kind, and its animator.</summary>
+	static GameObject Kind(string name)
+	{
+		GameObject prefab = Player.Prefab(name);
+		prefab.Add<SpriteRenderer>().sprite = Art(name);
+		prefab.Add<Animator>();
+		return prefab;
+	}
+
+	static void BubblePrefabs(BubblePrefabManager m)
+	{
+		m.NormalBubblePrefabs = Array.ConvertAll(new[] { "blue", "red", "yellow", "green", "purple" }, colour =>
+		{
+			GameObject prefab = Kind("bubble_" + colour);
+			prefab.Add<Render>();
+			return prefab;
+		});
+		m.firePrefab = Kind("fire");
+		m.waterPrefab = Kind("water");
+		m.leafPrefab = Skeleton("leaf");
+		m.sunPrefab = Skeleton("sun");
+		m.rainbowPrefab = Kind("rainbow");
+		m.metalPrefab = Kind("metal");
+		m.spikePrefab = Kind("spike");
+		m.icePrefab = Kind("ice");
+		m.SpecialPrefabs = new[] { Kind("special_0"), Kind("special_1"), Kind("death") };
+		m.dragonEgg = Kind("dragon_egg");
+		m.dragonEffect = Kind("dragon");
+		m.chain16Prefab = Kind("chain_16");
+		m.chain35Prefab = Kind("chain_35");
+		m.chain38Prefab = Kind("chain_38");
+		m.lock19Prefab = Kind("lock_19");
+		m.lock44Prefab = Kind("lock_44");
+		m.lock47Prefab = Kind("lock_47");
+		m.BumperPrefabs = Array.ConvertAll(new[] { "bumper_22", "bumper_23", "bumper_41" }, name =>
+		{
+			GameObject bumper = Kind(name);
+			bumper.Add<CircleCollider2D>().radius = 0.2f;
+			Make(name + "_left", bumper.transform).Add<SpriteRenderer>().sprite = Art(name + "_left");
+			Make(name + "_right", bumper.transform).Add<SpriteRenderer>().sprite = Art(name + "_right");
+			return bumper;
+		});
+		m.Question = Kind("question");
+		m.DogPrefab = Kind("badboon");
+		m.PlusPrefab = Kind("plus");
+		m.CoinPrefab = Kind("coin");
+		m.KidPrefab = Player.Prefab("kid");
+		Kid kid = m.KidPrefab.Add<Kid>();
+		kid.Children = new SkeletonAnimation[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject skeleton = Make("kid_skeleton" + i, m.KidPrefab.transform);
+			skeleton.Add<MeshRenderer>().enabled = i == 0;
+			kid.Children[i] = skeleton.Add<SkeletonAnimation>();
+		}
+		m.ComboPrefab = Player.Prefab("combo");
+		m.ComboPrefab.Add<MovingQueue>();
+		Make("combo_text", m.ComboPrefab.transform).Add<TextMesh>();
+		Make("combo_icon", m.ComboPrefab.transform).Add<SpriteRenderer>();
+		m.scoredTextPrefab = Player.Prefab("scored_text");
+		m.scoredTextPrefab.Add<TextMesh>();
+	}
+
+	/// <summary>A Spine-drawn part (leaf, sun): its mesh, and its animator on the first child.</summary>
+	static GameObject Skeleton(string name)
+	{
+		GameObject prefab = Player.Prefab(name);
+		prefab.Add<MeshRenderer>();
+		prefab.Add<SpriteRenderer>().sprite = Art(name);
+		GameObject anim = Make(name + "_anim", prefab.transform);
+		anim.Add<SpriteRenderer>().sprite = Art(name + "_anim");
+		anim.Add<Animator>();
+		return prefab;
 	}
 
 	// ---- TransitionScene ----

@@ -8,4 +8,9 @@ public class AdColonyController : MonoBehaviour
 	public string zoneID;
 	public string version;
 	public string appID;
+
+	void Awake()
+	{
+		control = this;
+	}
 }

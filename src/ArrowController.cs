@@ -1,7 +1,44 @@
 using UnityEngine;
 
+/// <summary>
+/// The shooter's aim: turns a tap into the angle from the shooter to the touch (anglee), refuses
+/// angles that point down, and asks GameplayController to shoot. A tap on the waiting bubble swaps it
+/// instead, and a tap while a bubble flies is a punch at that place (punchPosition).
+/// </summary>
 public class ArrowController : MonoBehaviour
 {
-	public static float anglee;
+	public static float anglee = 90f;
 	public static Vector3 punchPosition;
+
+	public GameplayController gameplayController;
+	public Transform arrow;
+	public float minAngle = 10f;
+	public float maxAngle = 170f;
+
+	void Update()
+	{
+		if (!Input.GetMouseButtonUp(0) || !gameplayController.gameStarted || gameplayController.gameEnded || gameplayController.gamePaused)
+		{
+			return;
+		}
+		Vector3 touch = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		touch.z = 0;
+		if (gameplayController.TapWaitingBubble(touch))
+		{
+			return;
+		}
+		float angle = Mathf.Atan2(touch.y - transform.position.y, touch.x - transform.position.x) * Mathf.Rad2Deg;
+		if (angle < minAngle || angle > maxAngle)
+		{
+			return;
+		}
+		anglee = angle;
+		if (gameplayController._flyingBubbles.Count > 0)
+		{
+			punchPosition = touch;
+			return;
+		}
+		arrow.eulerAngles = new Vector3(0, 0, angle - 90f);
+		gameplayController.ShootBubble(angle);
+	}
 }

@@ -7,4 +7,9 @@ public class ChartBoostController : MonoBehaviour
 	public Text[] CoinText;
 
 	public bool isAnyViewVisible() { return false; }
+
+	void Awake()
+	{
+		control = this;
+	}
 }

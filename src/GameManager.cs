@@ -1,5 +1,9 @@
 using UnityEngine;
 
+/// <summary>
+/// The level's goal: the kids to save (targetPanda) and those saved (result), the lantern fills, and
+/// the slots the saved kids fly to.
+/// </summary>
 public class GameManager : MonoBehaviour
 {
 	public static GameManager currentInstance;
@@ -12,4 +16,9 @@ public class GameManager : MonoBehaviour
 	public Vector3[] kitPos;
 	public int ind;
 	public bool isCompleted;
+
+	void Awake()
+	{
+		currentInstance = this;
+	}
 }

@@ -1,9 +1,18 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
+/// <summary>
+/// Runs a level: starts the board, keeps the loaded and waiting bubbles and the shots left, shoots
+/// where ArrowController aims, pops and drops what BubbleBoard hands over, counts the score and the
+/// saved kids, and announces the win or the loss once.
+/// </summary>
 public class GameplayController : MonoBehaviour
 {
+	/// <summary>
+	/// The steps of a shot, as State holds them; Bottle compares with the numbers.
+	/// </summary>
 	public enum Running
 	{
 		NONE = 0,
@@ -17,29 +26,47 @@ public class GameplayController : MonoBehaviour
 	}
 
 	public static GameplayController Instance;
-	public static float LeftWall;
-	public static float RightWall;
-	public static float TopWall;
-	public static float TopLimit;
-	public static float BotLimit;
+	// The play area for a camera at y 0 showing 4.6 units up and down: the walls come from GameplayScaler,
+	// the top row of a short board hangs at TopLimit, and the lowest bubble of a tall one rests above BotLimit.
+	public static float LeftWall = -2.66f;
+	public static float RightWall = 2.66f;
+	public static float TopWall = 3.3f;
+	public static float TopLimit = 3.3f;
+	public static float BotLimit = -1.8f;
 	public static float scaleRate = 1f;
 	public static float DROP_DELAY_TIME;
 	public static bool WAIT_TO_KILL;
+	private const float BUBBLE_SPEED = 0.2f;
 
 	public IBubbleBoard _bubbleBoard;
+	public GameObject BubblePrefab;
+	public Transform PosShootPosition;
+	public Transform PosWaitingPosition;
+	public Transform PosPostWaitingPosition;
+	public GameObject CFP;
+	public Text ScoreText;
+	public Text BulletText;
+	public Text KidText;
+	public Bottle bottle;
+	public BoosterManager booster;
+	public PowerUpController powerUp;
+	public ShopController shop;
+
 	public Bubble _loadedBubble;
 	public Bubble _postWaitingBubble;
+	public Bubble _waitingBubble;
 	public List<Bubble> _flyingBubbles = new List<Bubble>();
 	public List<Bubble> lstQuestion = new List<Bubble>();
 	public List<Bubble> KillList = new List<Bubble>();
-	public Transform PosWaitingPosition;
-	public GameObject CFP;
+	public List<Bubble> DropList = new List<Bubble>();
 	public int State;
 	public bool IsSuperAim;
 	public bool isShooting;
 	public bool gameStarted;
 	public bool gameEnded;
 	public bool gamePaused;
+	public int remainingBubble;
+	public int score;
 	public int shootScoredCount;
 	public int shootDropedCount;
 	public int AddedShootBubble;
@@ -52,23 +79,467 @@ public class GameplayController : MonoBehaviour
 	public bool needUpdateArrowPosition;
 	public bool needUpdateBullet;
 
-	public static void AddExtraShoot(int count) { }
-	public void PowerUp(int power) { }
-	public void ShowLoseMenu() { }
-	public IEnumerator UpdateBottleStatus(int color, bool isBuy) { yield break; }
-	public List<Bubble> GetQueueBubble() { return null; }
-	public void SetBubbleSwapping(bool swapping) { }
-	public void UpdateLoadedBubble(int id) { }
-	public void AddKitToKitList(Kid kid) { }
-	public IEnumerator AddShootTrigger(Vector3 position) { yield break; }
-	public IEnumerator ReduceShootTrigger(Vector3 position) { yield break; }
-	public void AnnounceDefeated() { }
-	public void AnnounceVictory() { }
-	public Vector2 GetVelocity(float angle) { return Vector2.zero; }
-	public void GiveBubblePoint(int point) { }
-	public void GiveComboReward(bool isDrop, int count) { }
-	public void AddBubbleToKillList(Bubble bubble) { }
-	public void AddBubbleToDropList(Bubble bubble) { }
-	public void AddRecuedPandaBubble() { }
-	public bool HasAnyChance() { return true; }
+	private List<Kid> kitList = new List<Kid>();
+	private bool swapping;
+	private bool defeatAnnounced;
+	private float cameraY;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void Start()
+	{
+		cameraY = Camera.main.transform.position.y;
+		_bubbleBoard.InitBubbleBoard();
+		MapData map = _bubbleBoard.GetMapData();
+		GameManager manager = GameManager.currentInstance;
+		manager.targetPanda = map.target;
+		manager.bombFill = map.bombFill;
+		manager.fireFill = map.fireFill;
+		manager.snakeFill = map.snakeFill;
+		manager.horzFill = map.horzFill;
+		remainingBubble = map.moves;
+		needUpdateBullet = true;
+		KidText.text = "0/" + map.target;
+		StartCoroutine(StartLevel(map));
+	}
+
+	IEnumerator StartLevel(MapData map)
+	{
+		while (!_bubbleBoard.isDoneLoading())
+		{
+			yield return null;
+		}
+		// InitBubbleBoard lifts the camera to the top of the board; it comes down to the play place.
+		Transform cam = Camera.main.transform;
+		yield return StartCoroutine(cam.GetComponent<MovingQueue>().tweenTo(new Vector3(cam.position.x, cameraY, cam.position.z), 1f));
+		_loadedBubble = CreateBubble(map.forcedFirstBubble, PosShootPosition.position);
+		if (remainingBubble > 1)
+		{
+			_waitingBubble = CreateBubble(map.forcedSecondBubble, PosWaitingPosition.position);
+		}
+		bottle.ShowBottles();
+		bottle.AppearBottles();
+		booster.ShowBooster();
+		AudioClipManager.instance.ReadyGo();
+		State = (int)Running.READY;
+		gameStarted = true;
+	}
+
+	void Update()
+	{
+		if (needUpdateBullet)
+		{
+			needUpdateBullet = false;
+			BulletText.text = remainingBubble.ToString();
+		}
+		if (!gameStarted)
+		{
+			return;
+		}
+		if (NeedUpdateQuestionBubble)
+		{
+			NeedUpdateQuestionBubble = false;
+			foreach (Bubble b in lstQuestion)
+			{
+				b.ChangeRandomColor();
+			}
+			if (lstQuestion.Count > 0)
+			{
+				AudioClipManager.instance.MorphChange();
+			}
+		}
+		if (NeedExecutingBubbleList && !WAIT_TO_KILL)
+		{
+			NeedExecutingBubbleList = false;
+			PopAll(KillList, false);
+			StartCoroutine(DropLater(new List<Bubble>(DropList), DROP_DELAY_TIME));
+			KillList.Clear();
+			DropList.Clear();
+		}
+		needUpdateArrowPosition = false;
+		for (int i = _flyingBubbles.Count - 1; i >= 0; i--)
+		{
+			// A bubble sent down by a bumper is lost once it leaves the screen.
+			Bubble b = _flyingBubbles[i];
+			if (b.transform.position.y < PosShootPosition.position.y - 1.5f)
+			{
+				_flyingBubbles.RemoveAt(i);
+				b.isMoving = false;
+				Destroy(b.gameObject);
+				isShooting = false;
+				_bubbleBoard.UpdateWinLose();
+			}
+		}
+		if (State == (int)Running.SHOOTING && _flyingBubbles.Count == 0)
+		{
+			State = (int)Running.POST_HIT;
+		}
+		if (State == (int)Running.POST_HIT && !isShooting)
+		{
+			State = (int)Running.READY;
+		}
+		if (_postWaitingBubble != null && !swapping)
+		{
+			_postWaitingBubble.transform.position = PosPostWaitingPosition.position;
+		}
+	}
+
+	private Bubble CreateBubble(int color, Vector3 position)
+	{
+		GameObject go = (GameObject)Instantiate(BubblePrefab, position, Quaternion.identity);
+		go.transform.localScale = new Vector3(Bubble.BUBBLE_SCALE, Bubble.BUBBLE_SCALE, 1f);
+		Bubble b = go.GetComponent<Bubble>();
+		b.SetBubbleColor(color);
+		return b;
+	}
+
+	private int NextColor()
+	{
+		int color = _bubbleBoard.GetRandomColor();
+		return color < 0 ? Random.Range(0, 4) : color;
+	}
+
+	/// <summary>
+	/// Makes the loaded, waiting and queued bubbles match the shots left.
+	/// </summary>
+	private void EnsureBubbles()
+	{
+		if (remainingBubble > 0 && _loadedBubble == null)
+		{
+			_loadedBubble = CreateBubble(NextColor(), PosShootPosition.position);
+		}
+		if (remainingBubble > 1 && _waitingBubble == null)
+		{
+			_waitingBubble = CreateBubble(NextColor(), PosWaitingPosition.position);
+		}
+		if (remainingBubble > 2 && _postWaitingBubble == null && booster.IsBubbleQueue())
+		{
+			_postWaitingBubble = CreateBubble(NextColor(), PosPostWaitingPosition.position);
+		}
+		if (remainingBubble < 3 && _postWaitingBubble != null)
+		{
+			Destroy(_postWaitingBubble.gameObject);
+			_postWaitingBubble = null;
+		}
+		if (remainingBubble < 2 && _waitingBubble != null)
+		{
+			Destroy(_waitingBubble.gameObject);
+			_waitingBubble = null;
+		}
+		if (remainingBubble < 1 && _loadedBubble != null)
+		{
+			Destroy(_loadedBubble.gameObject);
+			_loadedBubble = null;
+		}
+	}
+
+	private bool CanShoot()
+	{
+		return gameStarted && !gameEnded && !gamePaused && !isShooting && !swapping && _loadedBubble != null
+			&& State != (int)Running.PRE_SHOOTING && State != (int)Running.SHOOTING;
+	}
+
+	public void ShootBubble(float angle)
+	{
+		if (!CanShoot())
+		{
+			return;
+		}
+		State = (int)Running.PRE_SHOOTING;
+		Bubble b = _loadedBubble;
+		remainingBubble--;
+		needUpdateBullet = true;
+		bottle.EffectID = 0;
+		b.velocity = GetVelocity(angle);
+		b.MotionDelegate = DetectWall;
+		b.isMoving = true;
+		isShooting = true;
+		_flyingBubbles.Add(b);
+		AudioClipManager.instance.Throw();
+		b.StartCoroutine(b.Move());
+		State = (int)Running.SHOOTING;
+
+		_loadedBubble = _waitingBubble;
+		_waitingBubble = _postWaitingBubble;
+		_postWaitingBubble = null;
+		if (_loadedBubble != null)
+		{
+			_loadedBubble.moveTo(PosShootPosition.position, 0.2f);
+		}
+		if (_waitingBubble != null)
+		{
+			_waitingBubble.moveTo(PosWaitingPosition.position, 0.2f);
+		}
+		EnsureBubbles();
+	}
+
+	private int DetectWall(Vector3 position, Bubble b)
+	{
+		if (position.x <= LeftWall + Bubble.BUBBLE_RADIUS / 2f)
+		{
+			return 1;
+		}
+		if (position.x >= RightWall - Bubble.BUBBLE_RADIUS / 2f)
+		{
+			return 2;
+		}
+		return 0;
+	}
+
+	public Vector2 GetVelocity(float angle)
+	{
+		float rad = angle * Mathf.Deg2Rad;
+		return new Vector2(Mathf.Cos(rad), Mathf.Sin(rad)) * BUBBLE_SPEED;
+	}
+
+	/// <summary>
+	/// A tap on the waiting bubble swaps it with the loaded one; true when the tap was on it.
+	/// </summary>
+	public bool TapWaitingBubble(Vector3 touch)
+	{
+		if (_waitingBubble == null || Vector2.Distance(touch, _waitingBubble.transform.position) > Bubble.BUBBLE_RADIUS)
+		{
+			return false;
+		}
+		if (CanShoot())
+		{
+			StartCoroutine(SwapBubbles());
+		}
+		return true;
+	}
+
+	IEnumerator SwapBubbles()
+	{
+		SetBubbleSwapping(true);
+		AudioClipManager.instance.Swap();
+		Bubble loaded = _loadedBubble;
+		_loadedBubble = _waitingBubble;
+		if (_postWaitingBubble != null)
+		{
+			_waitingBubble = _postWaitingBubble;
+			_postWaitingBubble = loaded;
+			_postWaitingBubble.moveTo(PosPostWaitingPosition.position, 0.2f);
+		}
+		else
+		{
+			_waitingBubble = loaded;
+		}
+		_loadedBubble.moveTo(PosShootPosition.position, 0.2f);
+		_waitingBubble.moveTo(PosWaitingPosition.position, 0.2f);
+		yield return new WaitForSeconds(0.25f);
+		SetBubbleSwapping(false);
+	}
+
+	public void SetBubbleSwapping(bool swapping)
+	{
+		this.swapping = swapping;
+	}
+
+	public List<Bubble> GetQueueBubble()
+	{
+		List<Bubble> queue = new List<Bubble>();
+		if (remainingBubble > 2 && _postWaitingBubble == null)
+		{
+			Bubble b = CreateBubble(NextColor(), PosPostWaitingPosition.position);
+			b.gameObject.SetActive(false);
+			queue.Add(b);
+		}
+		return queue;
+	}
+
+	public void UpdateLoadedBubble(int id)
+	{
+		_loadedBubble.AttachFire2(id);
+		_loadedBubble.UpdateEffectID(id);
+	}
+
+	public IEnumerator UpdateBottleStatus(int color, bool isBuy)
+	{
+		yield break;
+	}
+
+	public void PowerUp(int power)
+	{
+	}
+
+	public void AddBubbleToKillList(Bubble bubble)
+	{
+		KillList.Add(bubble);
+	}
+
+	public void AddBubbleToDropList(Bubble bubble)
+	{
+		DropList.Add(bubble);
+	}
+
+	IEnumerator DropLater(List<Bubble> bubbles, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		PopAll(bubbles, true);
+	}
+
+	/// <summary>
+	/// Kills or drops each bubble; the lowest one gets its place, where the combo shows.
+	/// </summary>
+	private void PopAll(List<Bubble> bubbles, bool drop)
+	{
+		Bubble lowest = null;
+		foreach (Bubble b in bubbles)
+		{
+			if (lowest == null || b.transform.position.y < lowest.transform.position.y)
+			{
+				lowest = b;
+			}
+		}
+		foreach (Bubble b in bubbles)
+		{
+			Vector3 position = b == lowest ? b.transform.position : Vector3.zero;
+			StartCoroutine(Finish(b, drop ? b.Drop(position, bubbles.Count) : b.Kill(position, bubbles.Count)));
+		}
+	}
+
+	IEnumerator Finish(Bubble b, IEnumerator pop)
+	{
+		yield return b.StartCoroutine(pop);
+		if (b != null)
+		{
+			Destroy(b.gameObject);
+		}
+	}
+
+	public void GiveBubblePoint(int point)
+	{
+		score += point;
+		ScoreText.text = score.ToString();
+	}
+
+	public void GiveComboReward(bool isDrop, int count)
+	{
+		GiveBubblePoint(count * 10);
+	}
+
+	public void AddRecuedPandaBubble()
+	{
+		GameManager.currentInstance.result++;
+		KidText.text = GameManager.currentInstance.result + "/" + GameManager.currentInstance.targetPanda;
+	}
+
+	public void AddKitToKitList(Kid kid)
+	{
+		kitList.Add(kid);
+	}
+
+	public IEnumerator ReduceShootTrigger(Vector3 position)
+	{
+		AudioClipManager.instance.BadBoonLaugh();
+		yield return new WaitForSeconds(0.5f);
+		AddShots(-2);
+	}
+
+	public IEnumerator AddShootTrigger(Vector3 position)
+	{
+		yield return new WaitForSeconds(0.5f);
+		AddShots(2);
+	}
+
+	public static void AddExtraShoot(int count)
+	{
+		Instance.AddShots(count);
+	}
+
+	private void AddShots(int count)
+	{
+		remainingBubble = Mathf.Max(0, remainingBubble + count);
+		needUpdateBullet = true;
+		EnsureBubbles();
+	}
+
+	public bool HasAnyChance()
+	{
+		return remainingBubble > 0;
+	}
+
+	public void AnnounceVictory()
+	{
+		if (gameEnded)
+		{
+			return;
+		}
+		gameEnded = true;
+		State = (int)Running.ENDED;
+		Utilities.PlayerPrefs.SetBool("LevelUnlocked-" + (GlobalData.GetCurrentLevel() + 1), true);
+		Utilities.PlayerPrefs.Flush();
+		StartCoroutine(ShowVictory());
+	}
+
+	IEnumerator ShowVictory()
+	{
+		// The last pops and drops score, and the kids land in their slots.
+		yield return new WaitForSeconds(waitToFinishTime + 3f);
+		foreach (Kid kid in kitList)
+		{
+			kid.SetParent();
+		}
+		int stars = 0;
+		foreach (int target in _bubbleBoard.GetMapData().targets)
+		{
+			if (score >= target)
+			{
+				stars++;
+			}
+		}
+		AudioClipManager.instance.Win();
+		GameSceneController.instance.ShowWinMenu(score, stars);
+	}
+
+	/// <summary>
+	/// Out of shots: the 10-extra-bubbles offer, then the lose menu if it is declined. With shots
+	/// left it can only be a death bubble, which ends the level at once.
+	/// </summary>
+	public void AnnounceDefeated()
+	{
+		if (gameEnded || defeatAnnounced)
+		{
+			return;
+		}
+		defeatAnnounced = true;
+		StartCoroutine(Defeat(HasAnyChance()));
+	}
+
+	IEnumerator Defeat(bool death)
+	{
+		if (!death)
+		{
+			// The last shot's pops may still give shots back (a plus bubble).
+			yield return new WaitForSeconds(waitToFinishTime + 1.5f);
+			if (!HasAnyChance() && !gameEnded)
+			{
+				booster.ShowAddExtraBubblePopup();
+				while (booster.isActiveShop())
+				{
+					yield return null;
+				}
+			}
+		}
+		defeatAnnounced = false;
+		if (!HasAnyChance() || death)
+		{
+			ShowLoseMenu();
+		}
+	}
+
+	public void ShowLoseMenu()
+	{
+		if (gameEnded)
+		{
+			return;
+		}
+		gameEnded = true;
+		State = (int)Running.ENDED;
+		AudioClipManager.instance.Fail();
+		GameSceneController.instance.ShowLoseMenu();
+	}
 }

@@ -63,3 +63,42 @@ public static class Run
 	public static T Find<T>(string name) => Find(name).GetComponent<T>();
 	public static void Click(string name) => Assert.True(Player.Click(name), name + " could not be clicked");
 }
+
+/// <summary>Playing a level as a player does: through LevelSelect, with taps aimed at board cells.</summary>
+public static class Play
+{
+	public static GameplayController Game => GameplayController.Instance;
+	public static BubbleBoard Board => (BubbleBoard)GameplayController.Instance._bubbleBoard;
+
+	/// <summary>Starts the program and plays a level; levels after the first are unlocked first.</summary>
+	public static GameplayController Level(int level, bool fresh = true)
+	{
+		Run.Start(fresh);
+		for (int i = 2; i <= level; i++) Utilities.PlayerPrefs.SetBool("LevelUnlocked-" + i, true);
+		Player.Wait(4.5f);
+		Run.Click("Play");
+		Player.Wait(1f);
+		Run.Click("Level" + level);
+		Run.Click("PlayLevel");
+		Player.Wait(1f);
+		for (int i = 0; i < 150 && (Game == null || !Game.gameStarted); i++) Player.Frame();
+		Assert.True(Game.gameStarted);
+		return Game;
+	}
+
+	public static Bubble At(int x, int y) => Board._bubblesArray[Board.mapData.mapSizeY - y, x];
+
+	/// <summary>Taps where the cell x, y of the board is on the screen, and waits for the shot to settle.</summary>
+	public static void ShootAt(int x, int y, float wait = 4f)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(Board.transform.TransformPoint(Board.IndexToPosition(x, y)));
+		Player.Tap(screen.x, screen.y);
+		Player.Wait(wait);
+	}
+
+	/// <summary>Makes the loaded bubble the given colour, as if it had come up that way.</summary>
+	public static void Load(int colour)
+	{
+		Game._loadedBubble.SetBubbleColor(colour);
+	}
+}
