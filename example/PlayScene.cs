@@ -34,6 +34,12 @@ public static partial class Scenes
 		arrow.gameplayController = play;
 		arrow.arrow = Make("Arrow", shooter).transform;
 		arrow.arrow.gameObject.Add<SpriteRenderer>().sprite = Art("arrow");
+		arrow.dots = new Transform[12];
+		for (int i = 0; i < arrow.dots.Length; i++)
+		{
+			arrow.dots[i] = Make("GuideDot" + i, gameplay.transform).transform;
+			arrow.dots[i].gameObject.Add<SpriteRenderer>().sprite = Art("guide_dot");
+		}
 		play.PosWaitingPosition = Make("WaitingPosition", gameplay.transform, -1f, -3.9f).transform;
 		play.PosPostWaitingPosition = Make("PostWaitingPosition", gameplay.transform, -1.45f, -3.9f).transform;
 		GameObject barrel = Make("Barrel", gameplay.transform, -1.2f, -4f);
@@ -98,6 +104,7 @@ public static partial class Scenes
 		shop.CoinDestinationPoint = Make("CoinDestinationPoint", null, 2f, 4.15f);
 		shop.CoinPrefab = Kind("coin_clone");
 		shop.CoinPrefab.Add<CoinCloneController>();
+		shop.CoinPrefab.Add<MovingQueue>();
 		play.shop = shop;
 
 		PowerUpController power = Panel("PowerUpController", canvas).Add<PowerUpController>();
@@ -112,7 +119,34 @@ public static partial class Scenes
 		Btn(power.PowerUpSelectPanel.transform, "HidePowerPanel", power, "HidePowerPanel");
 		play.powerUp = power;
 
-		Panel("TutorialController", canvas).Add<TutorialController>();
+		TutorialController tutorial = Panel("TutorialController", canvas).Add<TutorialController>();
+		tutorial.gameplay = play;
+		tutorial.TutorialPanel = Panel("TutorialPanel", tutorial.transform, false);
+		tutorial.TutorialText = Label(tutorial.TutorialPanel.transform, "TutorialText");
+		tutorial.TutorialArrow = Picture(tutorial.TutorialPanel.transform, "TutorialArrow", "hand").transform;
+
+		Effect effect = Make("Effect", gameplay.transform, 0, 1f).Add<Effect>();
+		effect.board = board;
+		effect.firePrefab = EffectPrefab("fire_effect", 0.6f);
+		effect.waterPrefab = EffectPrefab("water_effect", 0.6f);
+		effect.leafPrefab = EffectPrefab("leaf_effect", 1.2f);
+		effect.earthPrefab = EffectPrefab("sun_effect", 1f);
+		effect.dragonPrefab = EffectPrefab("dragon_burst", 0.8f);
+		effect.crystalPrefab = EffectPrefab("crystal", 1f);
+		effect.bird = Make("Bird", effect.transform, active: false);
+		effect.bird.Add<SpriteRenderer>().sprite = Art("eagle");
+		effect.bird.Add<Animator>();
+	}
+
+	/// <summary>An effect whose clip, at its end, stops its animator and removes it (DisableAnimator).</summary>
+	static GameObject EffectPrefab(string name, float length)
+	{
+		GameObject prefab = Kind(name);
+		prefab.Add<DisableAnimator>();
+		Animator animator = prefab.GetComponent<Animator>();
+		animator.events.Add((length, "disableAnimator"));
+		animator.events.Add((length, "Suicide"));
+		return prefab;
 	}
 
 	/// <summary>The bubble every board cell and every shot is made from.</summary>

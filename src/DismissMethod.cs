@@ -1,8 +1,9 @@
 /// <summary>
-/// How a tutorial goes away; TutorialList.xml holds the integer values.
+/// How a tutorial goes away, beside a tap; TutorialList.xml holds the integer values.
 /// </summary>
 public enum DismissMethod
 {
-	tapAnywhere = 0,
-	tapLantern = 1
+	tap = 0,
+	useLantern = 1,
+	buyLantern = 2
 }

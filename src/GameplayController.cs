@@ -123,9 +123,11 @@ public class GameplayController : MonoBehaviour
 		bottle.ShowBottles();
 		bottle.AppearBottles();
 		booster.ShowBooster();
+		powerUp.UpdatePower();
 		AudioClipManager.instance.ReadyGo();
 		State = (int)Running.READY;
 		gameStarted = true;
+		TutorialController.instance.ShowTutorial(GlobalData.GetCurrentLevel(), TutorialAppear.levelStart);
 	}
 
 	void Update()
@@ -261,6 +263,12 @@ public class GameplayController : MonoBehaviour
 		AudioClipManager.instance.Throw();
 		b.StartCoroutine(b.Move());
 		State = (int)Running.SHOOTING;
+		if (IsSuperAim)
+		{
+			// The super aim lasts one shot; the board takes its colours back.
+			IsSuperAim = false;
+			booster.UpdateColor(b.ID, b.ShowingPart.name, 1);
+		}
 
 		_loadedBubble = _waitingBubble;
 		_waitingBubble = _postWaitingBubble;
@@ -356,13 +364,65 @@ public class GameplayController : MonoBehaviour
 		_loadedBubble.UpdateEffectID(id);
 	}
 
+	/// <summary>
+	/// The lantern of a bubble colour fills: 0 blue, 1 red, 2 yellow, 3 green. A popped group adds the
+	/// level's fill for it; a purchase fills it at once. A lantern the level does not fill stays hidden.
+	/// </summary>
 	public IEnumerator UpdateBottleStatus(int color, bool isBuy)
 	{
-		yield break;
+		GameManager manager = GameManager.currentInstance;
+		Image water;
+		RectTransform light;
+		float fill;
+		switch (color)
+		{
+			case 0: water = bottle.blueWater; light = bottle.blueLight; fill = manager.horzFill; break;
+			case 1: water = bottle.redWater; light = bottle.redLight; fill = manager.bombFill; break;
+			case 2: water = bottle.yellowWater; light = bottle.yellowLight; fill = manager.fireFill; break;
+			case 3: water = bottle.greenWater; light = bottle.greenLight; fill = manager.snakeFill; break;
+			default: yield break;
+		}
+		if ((fill <= 0 && !isBuy) || water.fillAmount >= 0.999f)
+		{
+			yield break;
+		}
+		water.fillAmount = isBuy ? 1f : Mathf.Min(1f, water.fillAmount + fill);
+		AudioClipManager.instance.LanternFill();
+		if (water.fillAmount >= 0.999f)
+		{
+			yield return new WaitForSeconds(0.3f);
+			AudioClipManager.instance.LanternFull();
+			light.gameObject.SetActive(true);
+		}
 	}
 
+	/// <summary>
+	/// The powers the shop and the power meter sell: 0 wild (a rainbow bubble), 1 bomb (a fire bubble),
+	/// 2 extended aim, 3 more turns.
+	/// </summary>
 	public void PowerUp(int power)
 	{
+		switch (power)
+		{
+			case 0:
+				int index = -1;
+				GameObject prefab = BubblePrefabManager.GetPrefab(9, ref index);
+				_loadedBubble._rainbowPart = Instantiate(prefab) as GameObject;
+				_loadedBubble._rainbowPart.transform.position = _loadedBubble.transform.position;
+				_loadedBubble._rainbowPart.transform.SetParent(_loadedBubble.ShowingPart.transform, true);
+				_loadedBubble.effectID = 16;
+				_loadedBubble.ShowingPart.GetComponent<SpriteRenderer>().enabled = false;
+				break;
+			case 1:
+				UpdateLoadedBubble(5);
+				break;
+			case 2:
+				IsSuperAim = true;
+				break;
+			case 3:
+				AddExtraShoot(5);
+				break;
+		}
 	}
 
 	public void AddBubbleToKillList(Bubble bubble)
@@ -394,11 +454,20 @@ public class GameplayController : MonoBehaviour
 				lowest = b;
 			}
 		}
+		List<int> colours = new List<int>();
 		foreach (Bubble b in bubbles)
 		{
 			Vector3 position = b == lowest ? b.transform.position : Vector3.zero;
 			StartCoroutine(Finish(b, drop ? b.Drop(position, bubbles.Count) : b.Kill(position, bubbles.Count)));
+			if (drop && !colours.Contains(b.ID))
+			{
+				// Dropped bubbles fill the lantern of their colour too.
+				colours.Add(b.ID);
+				StartCoroutine(UpdateBottleStatus(b.ID, false));
+			}
 		}
+		powerUp.progress += bubbles.Count;
+		powerUp.UpdatePower();
 	}
 
 	IEnumerator Finish(Bubble b, IEnumerator pop)
@@ -416,9 +485,14 @@ public class GameplayController : MonoBehaviour
 		ScoreText.text = score.ToString();
 	}
 
+	/// <summary>
+	/// Dropping bubbles scores and pays a coin for each into the shop.
+	/// </summary>
 	public void GiveComboReward(bool isDrop, int count)
 	{
 		GiveBubblePoint(count * 10);
+		shop.SpawnCoinAt(new Vector3(0f, LowestBubblePos, 0f));
+		shop.GiveCoin(count);
 	}
 
 	public void AddRecuedPandaBubble()

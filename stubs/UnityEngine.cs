@@ -339,14 +339,19 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Records the state it was asked to play and prints it.</summary>
+	/// <summary>Records the state it was asked to play and prints it. Its clips' events (a function of
+	/// the object's scripts, called a time after the clip starts) are set by the scene.</summary>
 	public class Animator : Behaviour
 	{
 		public string state;
+		public List<(float time, string function)> events = new List<(float, string)>();
 		public void Play(string stateName)
 		{
 			state = stateName;
 			Player.Print("[animator] " + Player.PathOf(transform) + ": " + stateName);
+			foreach (var e in events)
+				foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>())
+					Player.invokes.Add((Time.time + e.time, b, e.function));
 		}
 		public void Rebind() => state = null;
 	}

@@ -83,6 +83,12 @@ public static class Play
 		Player.Wait(1f);
 		for (int i = 0; i < 150 && (Game == null || !Game.gameStarted); i++) Player.Frame();
 		Assert.True(Game.gameStarted);
+		if (Game.gamePaused)
+		{
+			// The level's tutorial holds the game until a tap.
+			Player.Tap(240, 700);
+			Player.Frame();
+		}
 		return Game;
 	}
 
