@@ -22,7 +22,7 @@ public static partial class Scenes
 		Picture(button.transform, "Frame");
 		Label(button.transform, "Title");
 		Label(button.transform, "Text");
-		Label(Picture(button.transform, "Coins", "coin").transform, "Amount");
+		Label(Picture(button.transform, "Reward", "coin").transform, "Amount");
 		return button;
 	}
 

@@ -104,7 +104,10 @@ public static partial class Scenes
 		pelneVia.VideoAds.androidAppID = "vungle-bubble";
 		pelneVia.GA = service.Add<GoogleAnalyticsV3>();
 		service.Add<ChartBoostController>();
-		service.Add<AdColonyController>();
+		AdColonyController adColony = service.Add<AdColonyController>();
+		adColony.appID = "adcolony-bubble";
+		adColony.version = "1.0";
+		adColony.zoneID = "adcolony-zone";
 
 		GameObject audio = Make("AudioClipManager");
 		AudioClipManager clips = audio.Add<AudioClipManager>();

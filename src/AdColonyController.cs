@@ -1,6 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// AdColony's V4VC videos, as VungleController does Vungle's: configured at the start, the music
+/// pauses while one plays, and a successful one pays the video reward into the coins.
+/// </summary>
 public class AdColonyController : MonoBehaviour
 {
 	public static AdColonyController control;
@@ -12,5 +16,33 @@ public class AdColonyController : MonoBehaviour
 	void Awake()
 	{
 		control = this;
+	}
+
+	void Start()
+	{
+		AdColony.OnVideoStarted = OnVideoStarted;
+		AdColony.OnVideoFinished = OnVideoFinished;
+		AdColony.OnV4VCResult = OnV4VCResult;
+		AdColony.Configure(version, appID, zoneID);
+	}
+
+	void OnVideoStarted()
+	{
+		AudioClipManager.instance.PauseMusic();
+		PelneVia.pelneVia.SendEvent("Free Coins View Video AdColony", "View Video");
+	}
+
+	void OnVideoFinished(bool adWasShown)
+	{
+		AudioClipManager.instance.PlayMusic();
+	}
+
+	void OnV4VCResult(bool success, string name, int amount)
+	{
+		if (success)
+		{
+			PelneVia.pelneVia.VideoAds.AddCoin(PelneVia.pelneVia.rewardInfo.video_reward.coin);
+			PelneVia.pelneVia.SendEvent("Free Coins View Video AdColony OK", "View Video");
+		}
 	}
 }

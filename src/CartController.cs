@@ -153,7 +153,7 @@ public class CartController : MonoBehaviour
 
 				} else {
 
-						rateApp.interactable = true;
+						rateApp.interactable = !Utilities.PlayerPrefs.GetBool ("Rated", false);
 						watchVideo.interactable = true;
 
 						adcolony.interactable = true;
