@@ -11,7 +11,7 @@ public static partial class Scenes
 		HomeScene home = Make("HomeScene").Add<HomeScene>();
 		Btn(canvas, "Play", home, "Play");
 
-		UpdateTextColor title = Label(canvas, "Title", "Bubble Shooter").gameObject.Add<UpdateTextColor>();
+		UpdateTextColor title = Label(canvas, "GameTitle", "Bubble Shooter").gameObject.Add<UpdateTextColor>();
 		title.txt = title.GetComponent<Text>();
 		title.r = 255;
 		title.g = 200;
@@ -34,6 +34,7 @@ public static partial class Scenes
 		ads.MoreApp = Panel("MoreApp", ads.transform, false);
 		MoreApp more = ads.MoreApp.Add<MoreApp>();
 		more.Container = Panel("Container", ads.MoreApp.transform);
+		more.ItemPrefab = new[] { MoreAppItem(), MoreAppItem() };
 		Btn(ads.MoreApp.transform, "MoreAppHide", ads, "MoreAppHide");
 		Btn(canvas, "MoreAppShow", ads, "MoreAppShow");
 		Btn(canvas, "ExitOK", ads, "ExitOK");
@@ -44,6 +45,22 @@ public static partial class Scenes
 		social.BTN_Facebook = Btn(social.transform, "BTN_Facebook", social, "Button_ShareFB");
 		social.BTN_Twitter = Btn(social.transform, "BTN_Twitter", social, "Button_ShareTwitter");
 		Btn(social.transform, "Button_Invite", social, "Button_Invite");
+	}
+
+	/// <summary>An entry of the more-apps list: child 1 is the loading sign Item removes once the thumbnail is in.</summary>
+	static GameObject MoreAppItem()
+	{
+		GameObject prefab = Player.Prefab("MoreAppItem", typeof(RectTransform));
+		Item item = prefab.Add<Item>();
+		item.image = Picture(prefab.transform, "Thumbnail", "app_thumbnail");
+		Picture(prefab.transform, "Loading");
+		item.Title = Label(prefab.transform, "Title");
+		item.Description = Label(prefab.transform, "Description");
+		Picture(prefab.transform, "Star", "star");
+		item.Star = Player.Prefab("Star", typeof(RectTransform));
+		item.Star.Add<Image>().sprite = Art("star");
+		Btn(prefab.transform, "ItemClick", item, "ItemClick");
+		return prefab;
 	}
 
 	/// <summary>An on/off switch: its button flips it, its image shows it.</summary>

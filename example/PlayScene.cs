@@ -66,6 +66,12 @@ public static partial class Scenes
 		Btn(menus.LoseMenu.transform, "Replay", menus, "Replay");
 		Btn(menus.LoseMenu.transform, "Home", menus, "Home");
 		menus.RateMenu = Popup(canvas, "RateMenu");
+		SocialHandler social = Panel("SocialHandler", menus.WinMenu.transform).Add<SocialHandler>();
+		social.BTN_Facebook = Btn(social.transform, "BTN_Facebook", social, "Button_ShareFB");
+		social.BTN_Twitter = Btn(social.transform, "BTN_Twitter", social, "Button_ShareTwitter");
+		Label(menus.RateMenu.transform, "Message", "Do you like the game? Rate it!");
+		Btn(menus.RateMenu.transform, "Button_Rate", social, "Button_Rate");
+		Btn(menus.RateMenu.transform, "Button_RateLater", social, "Button_RateLater");
 
 		BoosterManager boosters = Panel("BoosterManager", canvas).Add<BoosterManager>();
 		boosters.gamePlayController = play;

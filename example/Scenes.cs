@@ -100,6 +100,8 @@ public static partial class Scenes
 		PelneVia pelneVia = service.Add<PelneVia>();
 		pelneVia.APPID_ANDROID = "bubble-android";
 		pelneVia.packageName = "com.example.bubbleshooter";
+		pelneVia.urlFreeScreen = "file:///promotion/fullscreen.json";
+		pelneVia.urlMoreApp = "file:///promotion/moreapps.json";
 		pelneVia.VideoAds = service.Add<VungleController>();
 		pelneVia.VideoAds.androidAppID = "vungle-bubble";
 		pelneVia.GA = service.Add<GoogleAnalyticsV3>();

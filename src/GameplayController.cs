@@ -103,6 +103,8 @@ public class GameplayController : MonoBehaviour
 		remainingBubble = map.moves;
 		needUpdateBullet = true;
 		KidText.text = "0/" + map.target;
+		PelneVia.pelneVia.ShowBanner();
+		PelneVia.pelneVia.RequestInterstitial();
 		StartCoroutine(StartLevel(map));
 	}
 

@@ -12,10 +12,10 @@ public class PelneVia : MonoBehaviour {
 	#endregion
 
 	#region Request URL
-	private const string urlFreeScreen = "";
-	private const string urlMoreApp = "";
-	private const string urlRate = "";
-	private const string urlGetFreeCoin = "";
+	public string urlFreeScreen = "";
+	public string urlMoreApp = "";
+	public string urlRate = "";
+	public string urlGetFreeCoin = "";
 	#endregion
 
 	#region public

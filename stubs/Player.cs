@@ -146,7 +146,8 @@ namespace UnityEngine
 		/// <summary>What Unity's event system does on a tap on a button: invokes its onClick.</summary>
 		public static bool Click(string name)
 		{
-			Button button = objects.Where(o => o.activeNow && o.name == name).Select(o => o.GetComponent<Button>()).FirstOrDefault(b => b != null && b.enabled);
+			Button button = objects.Where(o => o.activeNow && o.name == name).Select(o => o.GetComponent<Button>()).Where(b => b != null && b.enabled)
+				.OrderBy(b => b.interactable ? 0 : 1).FirstOrDefault();
 			if (button == null)
 			{
 				Print("[click] no active button " + name);
@@ -233,26 +234,35 @@ namespace UnityEngine
 			if (b.enabled && b.gameObject.activeNow && !b.destroyed) Send(b, "OnEnable");
 		}
 
-		/// <summary>Brings the active state of an object and its children up to date, sending Awake, OnEnable and OnDisable.</summary>
+		/// <summary>Brings the active state of an object and its children up to date, then sends Awake,
+		/// OnEnable and OnDisable to the ones that changed, as Unity does.</summary>
 		internal static void RefreshActive(GameObject go)
 		{
 			if (loading > 0 || go == null) return;
+			List<GameObject> changed = new List<GameObject>();
+			UpdateActive(go, changed);
+			foreach (GameObject c in changed)
+				foreach (MonoBehaviour b in c.components.OfType<MonoBehaviour>().ToList())
+				{
+					if (c.activeNow) Wake(b);
+					else
+					{
+						coroutines.RemoveAll(r => r.owner == b);
+						if (b.enabled && b.awoken) Send(b, "OnDisable");
+					}
+				}
+		}
+
+		static void UpdateActive(GameObject go, List<GameObject> changed)
+		{
 			Transform parent = go.transform.parent;
 			bool now = go.activeSelfFlag && !go.destroyed && !go.transform.root.gameObject.asset && (parent == null || parent.gameObject.activeNow);
 			if (now != go.activeNow)
 			{
 				go.activeNow = now;
-				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToList())
-				{
-					if (now) Wake(b);
-					else
-					{
-						coroutines.RemoveAll(c => c.owner == b);
-						if (b.enabled && b.awoken) Send(b, "OnDisable");
-					}
-				}
+				changed.Add(go);
 			}
-			foreach (Transform child in go.transform.children.ToList()) RefreshActive(child.gameObject);
+			foreach (Transform child in go.transform.children) UpdateActive(child.gameObject, changed);
 		}
 
 		internal static IEnumerable<Transform> Descendants(Transform t) => new[] { t }.Concat(t.children.ToList().SelectMany(Descendants));
@@ -494,7 +504,7 @@ namespace UnityEngine
 						{
 							case Text x: sb.Append("  text=\"").Append(x.text?.Replace("\r", "").Replace("\n", "\\n")).Append('"'); break;
 							case TextMesh x: sb.Append("  text=\"").Append(x.text).Append('"'); break;
-							case Image x: sb.Append("  image=").Append(x.sprite?.name ?? "-").Append(x.fillAmount < 1 ? $" fill={x.fillAmount:0.00}" : ""); break;
+							case Image x: sb.Append("  image=").Append(x.sprite?.texture != null ? $"<picture {x.sprite.texture.width}x{x.sprite.texture.height}>" : x.sprite?.name ?? "-").Append(x.fillAmount < 1 ? $" fill={x.fillAmount:0.00}" : ""); break;
 							case SpriteRenderer x: sb.Append("  sprite=").Append(x.sprite?.name ?? "-").Append(x.enabled ? "" : " (hidden)"); break;
 							case Button x: sb.Append(x.interactable ? "  [button]" : "  [button, not interactable]"); break;
 							case Slider x: sb.Append($"  slider={x.value:0.##}"); break;

@@ -177,7 +177,8 @@ namespace UnityEngine
 		public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
 	}
 
-	/// <summary>Reads file:// URLs and asks http(s) ones; an empty or bad URL gives an error, as in Unity.</summary>
+	/// <summary>Reads file:// URLs (a path that is not on the disk is looked for in the program's folder) and
+	/// asks http(s) ones; an empty or bad URL gives an error, as in Unity.</summary>
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -193,7 +194,7 @@ namespace UnityEngine
 			try
 			{
 				Uri uri = new Uri(url ?? "");
-				if (uri.IsFile) data = File.ReadAllBytes(uri.LocalPath);
+				if (uri.IsFile) data = File.ReadAllBytes(File.Exists(uri.LocalPath) ? uri.LocalPath : Path.Combine(AppContext.BaseDirectory, uri.LocalPath.TrimStart('/')));
 				else if (uri.Scheme == "http" || uri.Scheme == "https")
 					request = form == null ? http.GetByteArrayAsync(uri)
 						: http.PostAsync(uri, new FormUrlEncodedContent(form.fields)).ContinueWith(t => t.Result.EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync().Result);

@@ -45,6 +45,7 @@ public class PlayTests
 		Assert.Equal(game.score.ToString(), Run.Find<Text>("WinScore").text);
 		Assert.NotNull(Run.Find("Star1"));
 		Assert.True(Utilities.PlayerPrefs.GetBool("LevelUnlocked-2"));
+		Assert.Null(Run.Find("RateMenu"));
 		Assert.Equal(3, Player.ActiveObjects.Count(o => o.name == "kid(Clone)" && o.transform.parent?.name == "KitList"));
 		game.AnnounceVictory();
 		Player.Wait(4f);
