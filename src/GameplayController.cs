@@ -163,7 +163,6 @@ public class GameplayController : MonoBehaviour
 			KillList.Clear();
 			DropList.Clear();
 		}
-		needUpdateArrowPosition = false;
 		for (int i = _flyingBubbles.Count - 1; i >= 0; i--)
 		{
 			// A bubble sent down by a bumper is lost once it leaves the screen.

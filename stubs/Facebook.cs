@@ -22,11 +22,10 @@ public class SPFacebook
 	public event Action<bool> OnFocusChangedAction;
 	public event Action<FBResult> OnAuthCompleteAction;
 	public event Action<FBResult> OnPostingCompleteAction;
-	public bool IsInited, IsLoggedIn;
+	public bool IsLoggedIn;
 
 	public void Init()
 	{
-		IsInited = true;
 		Player.Print("[Facebook] Init");
 		OnInitCompleteAction?.Invoke();
 	}

@@ -103,7 +103,6 @@ namespace UnityEngine
 			frame++;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += FrameTime;
 			Physics2D.Step();
 			foreach (MonoBehaviour b in behaviours.ToList())
 			{
@@ -302,7 +301,7 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (top.Current is IEnumerator nested && !(top.Current is WWW))
+				if (top.Current is IEnumerator nested)
 				{
 					c.stack.Push(nested);
 					continue;
@@ -521,6 +520,5 @@ namespace UnityEngine
 
 		/// <summary>The active objects the scripts would see, for the host and the tests.</summary>
 		public static IEnumerable<GameObject> ActiveObjects => objects.Where(o => o.activeNow).ToList();
-		public static int FrameCount => frame;
 	}
 }

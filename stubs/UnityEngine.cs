@@ -21,7 +21,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = Player.FrameTime;
 		public static float time;
-		public static float unscaledTime;
 		public static float timeScale = 1f;
 	}
 
@@ -39,7 +38,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
 		public static bool GetMouseButton(int button) => button == 0 && down;
-		public static int touchCount => down ? 1 : 0;
 		internal static void Touch(Vector3 position)
 		{
 			mousePosition = position;
@@ -51,8 +49,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Player.Print(message?.ToString() ?? "Null");
-		public static void LogWarning(object message) => Log(message);
-		public static void LogError(object message) => Log(message);
 	}
 
 	public static class Application
@@ -83,7 +79,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 		static Store store;
@@ -101,13 +96,9 @@ namespace UnityEngine
 			}
 		}
 		public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-		public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
 		public static void SetInt(string key, int value) { Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Data.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Data.strings[key] = value; Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
 	}
 
@@ -126,7 +117,6 @@ namespace UnityEngine
 			if (file == null || !typeof(TextAsset).IsAssignableFrom(type)) return null;
 			return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 		}
-		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 	}
 
 	public class Texture2D : Object
@@ -174,7 +164,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
 	}
 
 	/// <summary>Reads file:// URLs (a path that is not on the disk is looked for in the program's folder) and
@@ -255,21 +244,16 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
 	}
 
 	/// <summary>An orthographic camera looking down the z axis.</summary>
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public static Camera main => GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>();
 		float HalfWidth => orthographicSize * Screen.width / Screen.height;
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -367,9 +351,6 @@ namespace UnityEngine
 			Player.Print("[animation] " + Player.PathOf(transform) + ": " + clip);
 			return true;
 		}
-		public bool Play() => Play(string.IsNullOrEmpty(state) ? "default" : state);
-		public void Stop() => state = null;
-		public bool isPlaying => !string.IsNullOrEmpty(state);
 	}
 
 	public static class AudioListener
@@ -377,12 +358,11 @@ namespace UnityEngine
 		public static float volume = 1f;
 	}
 
-	/// <summary>Prints what it plays, pauses and stops: "[music] ..." for its own clip, "[sound] ..." for one-shots.</summary>
+	/// <summary>Prints what it plays and pauses: "[music] ..." for its own clip, "[sound] ..." for one-shots.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop, mute;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play()
 		{
@@ -393,11 +373,6 @@ namespace UnityEngine
 		{
 			isPlaying = false;
 			Player.Print("[music] pause " + clip?.name);
-		}
-		public void Stop()
-		{
-			isPlaying = false;
-			Player.Print("[music] stop " + clip?.name);
 		}
 		public void PlayOneShot(AudioClip oneShot) => Player.Print("[sound] " + oneShot?.name + (AudioListener.volume != 1f ? " at volume " + AudioListener.volume : ""));
 	}

@@ -15,10 +15,8 @@ namespace UnityEngine.Events
 	{
 		readonly List<(Object target, string method, object[] args, UnityAction action)> calls = new List<(Object, string, object[], UnityAction)>();
 		public void AddListener(UnityAction call) => calls.Add((null, null, null, call));
-		public void RemoveAllListeners() => calls.RemoveAll(c => c.action != null);
 		/// <summary>A call as the inspector stores it: a script method by name, with its arguments.</summary>
 		public void AddPersistentListener(Object target, string method, params object[] args) => calls.Add((target, method, args, null));
-		public int GetPersistentEventCount() => calls.Count(c => c.action == null);
 		public void Invoke()
 		{
 			foreach (var c in calls.ToList())

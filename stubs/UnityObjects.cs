@@ -39,7 +39,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) => Player.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Player.Clone(original, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original, null, null);
 	}
 
 	public sealed class GameObject : Object
@@ -75,9 +74,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-		public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Player.Descendants(transform)
-			.Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
 
 		public static GameObject Find(string name) => Player.objects.FirstOrDefault(o => o.activeNow && o.name == name);
 		public static GameObject FindWithTag(string tag) => Player.objects.FirstOrDefault(o => o.activeNow && o.tag == tag);
@@ -138,8 +134,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) => Player.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
 		public void StopAllCoroutines() => Player.coroutines.RemoveAll(c => c.owner == this);
 		public void Invoke(string methodName, float time) => Player.invokes.Add((Time.time + time, this, methodName));
-		public void CancelInvoke() => Player.invokes.RemoveAll(i => i.target == this);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -153,14 +147,13 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 		public Quaternion rotation
 		{
 			get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
 			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
