@@ -103,12 +103,18 @@ public class GameplayController : MonoBehaviour
 		remainingBubble = map.moves;
 		needUpdateBullet = true;
 		KidText.text = "0/" + map.target;
+		_loadedBubble = CreateBubble(map.forcedFirstBubble, PosShootPosition.position);
+		if (remainingBubble > 1)
+		{
+			_waitingBubble = CreateBubble(map.forcedSecondBubble, PosWaitingPosition.position);
+		}
+		powerUp.UpdatePower();
 		PelneVia.pelneVia.ShowBanner();
 		PelneVia.pelneVia.RequestInterstitial();
-		StartCoroutine(StartLevel(map));
+		StartCoroutine(StartLevel());
 	}
 
-	IEnumerator StartLevel(MapData map)
+	IEnumerator StartLevel()
 	{
 		while (!_bubbleBoard.isDoneLoading())
 		{
@@ -117,15 +123,9 @@ public class GameplayController : MonoBehaviour
 		// InitBubbleBoard lifts the camera to the top of the board; it comes down to the play place.
 		Transform cam = Camera.main.transform;
 		yield return StartCoroutine(cam.GetComponent<MovingQueue>().tweenTo(new Vector3(cam.position.x, cameraY, cam.position.z), 1f));
-		_loadedBubble = CreateBubble(map.forcedFirstBubble, PosShootPosition.position);
-		if (remainingBubble > 1)
-		{
-			_waitingBubble = CreateBubble(map.forcedSecondBubble, PosWaitingPosition.position);
-		}
 		bottle.ShowBottles();
 		bottle.AppearBottles();
 		booster.ShowBooster();
-		powerUp.UpdatePower();
 		AudioClipManager.instance.ReadyGo();
 		State = (int)Running.READY;
 		gameStarted = true;
@@ -241,7 +241,8 @@ public class GameplayController : MonoBehaviour
 
 	private bool CanShoot()
 	{
-		return gameStarted && !gameEnded && !gamePaused && !isShooting && !swapping && _loadedBubble != null
+		// A tap under one of the store's popups is not a shot.
+		return gameStarted && !gameEnded && !gamePaused && !isShooting && !swapping && _loadedBubble != null && !booster.isActiveShop()
 			&& State != (int)Running.PRE_SHOOTING && State != (int)Running.SHOOTING;
 	}
 
@@ -415,7 +416,12 @@ public class GameplayController : MonoBehaviour
 				_loadedBubble.ShowingPart.GetComponent<SpriteRenderer>().enabled = false;
 				break;
 			case 1:
-				UpdateLoadedBubble(5);
+				// As with the red lantern, a bubble takes fire once.
+				if (bottle.EffectID % 2 == 0)
+				{
+					UpdateLoadedBubble(5);
+					bottle.EffectID += 1;
+				}
 				break;
 			case 2:
 				IsSuperAim = true;
@@ -512,6 +518,11 @@ public class GameplayController : MonoBehaviour
 		AudioClipManager.instance.BadBoonLaugh();
 		yield return new WaitForSeconds(0.5f);
 		AddShots(-2);
+		if (!HasAnyChance())
+		{
+			// The shot's own out-of-shots check ran when it landed.
+			_bubbleBoard.UpdateWinLose();
+		}
 	}
 
 	public IEnumerator AddShootTrigger(Vector3 position)
@@ -547,13 +558,26 @@ public class GameplayController : MonoBehaviour
 		State = (int)Running.ENDED;
 		Utilities.PlayerPrefs.SetBool("LevelUnlocked-" + (GlobalData.GetCurrentLevel() + 1), true);
 		Utilities.PlayerPrefs.Flush();
+		// What is left on the board drops, and the shooter's bubbles fly up for their points.
+		_bubbleBoard.DropEveryThing();
+		NeedExecutingBubbleList = true;
+		foreach (Bubble b in new Bubble[] { _loadedBubble, _waitingBubble })
+		{
+			if (b != null)
+			{
+				b.StartCoroutine(b.ShootUp(500));
+			}
+		}
 		StartCoroutine(ShowVictory());
 	}
 
 	IEnumerator ShowVictory()
 	{
-		// The last pops and drops score, and the kids land in their slots.
-		yield return new WaitForSeconds(waitToFinishTime + 3f);
+		// The last kid's landing completes the level.
+		while (!GameManager.currentInstance.isCompleted)
+		{
+			yield return null;
+		}
 		foreach (Kid kid in kitList)
 		{
 			kid.SetParent();

@@ -104,12 +104,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Physics2D.Step();
-			foreach (MonoBehaviour b in behaviours.ToList())
-			{
-				if (b.destroyed || b.started || !b.isActiveAndEnabled) continue;
-				b.started = true;
-				if (Call(b, "Start") is IEnumerator routine) StartCoroutine(b, routine);
-			}
+			StartNew();
 			foreach (MonoBehaviour b in behaviours.ToList())
 				if (!b.destroyed && b.started && b.isActiveAndEnabled) Send(b, "Update");
 			RunCoroutines(false);
@@ -136,6 +131,17 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Start runs before a behaviour's first Update, and so before the event system's input in that frame.</summary>
+		static void StartNew()
+		{
+			foreach (MonoBehaviour b in behaviours.ToList())
+			{
+				if (b.destroyed || b.started || !b.isActiveAndEnabled) continue;
+				b.started = true;
+				if (Call(b, "Start") is IEnumerator routine) StartCoroutine(b, routine);
+			}
+		}
+
 		public static void Wait(float seconds)
 		{
 			int frames = (int)Math.Round(seconds / FrameTime);
@@ -145,6 +151,7 @@ namespace UnityEngine
 		/// <summary>What Unity's event system does on a tap on a button: invokes its onClick.</summary>
 		public static bool Click(string name)
 		{
+			StartNew();
 			Button button = objects.Where(o => o.activeNow && o.name == name).Select(o => o.GetComponent<Button>()).Where(b => b != null && b.enabled)
 				.OrderBy(b => b.interactable ? 0 : 1).FirstOrDefault();
 			if (button == null)

@@ -60,6 +60,8 @@ public class LanternTests
 		Assert.Equal(3, game._loadedBubble.effectID);
 		Run.Click("bottleBlue");
 		Assert.Equal(3, game._loadedBubble.effectID);
+		Run.Click("CloseBuyBoosterPopup");
+		Player.Wait(1.5f);
 		Play.ShootAt(1, 1, 8f);
 		Assert.True(Run.Logged("[animator] water_effect(Clone): Water"));
 		for (int x = 0; x < 12; x++)

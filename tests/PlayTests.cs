@@ -39,8 +39,16 @@ public class PlayTests
 		Play.Load(Blue);
 		Play.ShootAt(9, 2);
 		Play.Load(Yellow);
-		Play.ShootAt(10, 1, 6f);
-		Assert.True(game.gameEnded);
+		Play.ShootAt(10, 1, 0f);
+		int score = game.score;
+		while (!game.gameEnded)
+		{
+			score = game.score;
+			Player.Frame();
+		}
+		Assert.Equal(score + 1000, game.score);
+		Player.Wait(6f);
+		Assert.Empty(Play.Board.GetBubbleList());
 		Assert.True(Run.Find("WinMenu").activeSelf);
 		Assert.Equal(game.score.ToString(), Run.Find<Text>("WinScore").text);
 		Assert.NotNull(Run.Find("Star1"));
@@ -176,6 +184,18 @@ public class PlayTests
 		Play.ShootAt(9, 2);
 		Assert.Equal(18, game.remainingBubble);
 		Assert.Equal(1, game.AddedShootBubble);
+		Run.NoException();
+	}
+
+	[Fact]
+	public void TheDogTakingTheLastShotsEndsTheLevelAsALastShotDoes()
+	{
+		GameplayController game = Play.Level(6);
+		GameplayController.AddExtraShoot(-17);
+		Play.Load(Red);
+		Play.ShootAt(2, 2);
+		Assert.Equal(0, game.remainingBubble);
+		Assert.True(Run.Find("_10ExtraPopup").activeSelf);
 		Run.NoException();
 	}
 
