@@ -35,6 +35,14 @@ public static partial class Scenes
 			Btn(b.transform, "BuyBooster_" + items[i], cart, "BuyBooster", b);
 			select.BoosterItems[i] = b;
 		}
+		// Here a purchase updates the play dialog's counts.
+		cart.boosterTextCount = new BoosterTextCount
+		{
+			rainbowCount = select.BoosterItems[0].count,
+			superaimCount = select.BoosterItems[1].count,
+			superswapCount = select.BoosterItems[2].count,
+			dragoneggCount = select.BoosterItems[3].count
+		};
 		Btn(popup, "PlayLevel", select, "PlayLevel");
 		Btn(popup, "HidePlayDialog", select, "HidePlayDialog");
 	}

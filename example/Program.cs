@@ -23,9 +23,10 @@ public static class Program
 					case "wait": Player.Wait(Number(words[1])); break;
 					case "click": Player.Click(words[1]); break;
 					case "tap": Player.Tap(Number(words[1]), Number(words[2])); break;
+					case "slide": Player.Slide(words[1], Number(words[2])); break;
 					case "show": Console.Write(Player.Show()); break;
 					case "quit": return;
-					default: Console.WriteLine("unknown command; use wait S, click NAME, tap X Y, show, quit"); break;
+					default: Console.WriteLine("unknown command; use wait S, click NAME, tap X Y, slide NAME VALUE, show, quit"); break;
 				}
 			}
 			catch (IndexOutOfRangeException) { Console.WriteLine("missing argument"); }

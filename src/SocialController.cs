@@ -27,6 +27,7 @@ public class SocialController{
 	{
 		if(IsAuntificated)
 		{
+			SA_Singleton<SPFacebook>.instance.OnPostingCompleteAction -= OnFBPostComplete;
 			SA_Singleton<SPFacebook>.instance.OnPostingCompleteAction += OnFBPostComplete;
 			string[] pictures = PelneVia.pelneVia.dataInfo.facebook_share.picture.Split(';');
 			SA_Singleton<SPFacebook>.instance.Post (

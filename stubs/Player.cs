@@ -152,8 +152,7 @@ namespace UnityEngine
 		public static bool Click(string name)
 		{
 			StartNew();
-			Button button = objects.Where(o => o.activeNow && o.name == name).Select(o => o.GetComponent<Button>()).Where(b => b != null && b.enabled)
-				.OrderBy(b => b.interactable ? 0 : 1).FirstOrDefault();
+			Button button = ActiveNamed<Button>(name).OrderBy(b => b.interactable ? 0 : 1).FirstOrDefault();
 			if (button == null)
 			{
 				Print("[click] no active button " + name);
@@ -167,6 +166,23 @@ namespace UnityEngine
 			Guard(() => button.onClick.Invoke());
 			return true;
 		}
+
+		/// <summary>The host's part of a drag on a slider: sets its value, which invokes its onValueChanged.</summary>
+		public static bool Slide(string name, float value)
+		{
+			StartNew();
+			Slider slider = ActiveNamed<Slider>(name).FirstOrDefault();
+			if (slider == null)
+			{
+				Print("[slide] no active slider " + name);
+				return false;
+			}
+			Guard(() => slider.value = value);
+			return true;
+		}
+
+		static IEnumerable<T> ActiveNamed<T>(string name) where T : Behaviour =>
+			objects.Where(o => o.activeNow && o.name == name).Select(o => o.GetComponent<T>()).Where(c => c != null && c.enabled);
 
 		/// <summary>A touch at a screen pixel, seen by the scripts through Input for one frame.</summary>
 		public static void Tap(float x, float y)
@@ -248,6 +264,9 @@ namespace UnityEngine
 			List<GameObject> changed = new List<GameObject>();
 			UpdateActive(go, changed);
 			foreach (GameObject c in changed)
+			{
+				// As Unity's, an Animator starts again from its default state once its object is active again.
+				if (!c.activeNow) c.GetComponent<Animator>()?.Rebind();
 				foreach (MonoBehaviour b in c.components.OfType<MonoBehaviour>().ToList())
 				{
 					if (c.activeNow) Wake(b);
@@ -257,6 +276,7 @@ namespace UnityEngine
 						if (b.enabled && b.awoken) Send(b, "OnDisable");
 					}
 				}
+			}
 		}
 
 		static void UpdateActive(GameObject go, List<GameObject> changed)

@@ -355,7 +355,12 @@ namespace UnityEngine
 
 	public static class AudioListener
 	{
-		public static float volume = 1f;
+		static float master = 1f;
+		public static float volume
+		{
+			get { return master; }
+			set { master = value; Player.Print("[audio] master volume " + value); }
+		}
 	}
 
 	/// <summary>Prints what it plays and pauses: "[music] ..." for its own clip, "[sound] ..." for one-shots.</summary>
