@@ -29,7 +29,6 @@ public class AdColonyController : MonoBehaviour
 	void OnVideoStarted()
 	{
 		AudioClipManager.instance.PauseMusic();
-		PelneVia.pelneVia.SendEvent("Free Coins View Video AdColony", "View Video");
 	}
 
 	void OnVideoFinished(bool adWasShown)
@@ -42,7 +41,6 @@ public class AdColonyController : MonoBehaviour
 		if (success)
 		{
 			PelneVia.pelneVia.VideoAds.AddCoin(PelneVia.pelneVia.rewardInfo.video_reward.coin);
-			PelneVia.pelneVia.SendEvent("Free Coins View Video AdColony OK", "View Video");
 		}
 	}
 }

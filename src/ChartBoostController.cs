@@ -27,13 +27,11 @@ public class ChartBoostController : MonoBehaviour
 	void didDisplayRewardedVideo(CBLocation location)
 	{
 		AudioClipManager.instance.PauseMusic();
-		PelneVia.pelneVia.SendEvent("Free Coins View Video Chartboost", "View Video");
 	}
 
 	void didCompleteRewardedVideo(CBLocation location, int reward)
 	{
 		PelneVia.pelneVia.VideoAds.AddCoin(PelneVia.pelneVia.rewardInfo.video_reward.coin);
-		PelneVia.pelneVia.SendEvent("Free Coins View Video Chartboost OK", "View Video");
 	}
 
 	void didDismissRewardedVideo(CBLocation location)

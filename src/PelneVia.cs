@@ -14,8 +14,8 @@ public class PelneVia : MonoBehaviour {
 	#region Request URL
 	public string urlFreeScreen = "";
 	public string urlMoreApp = "";
-	public string urlRate = "";
-	public string urlGetFreeCoin = "";
+	private const string urlRate = "";
+	private const string urlGetFreeCoin = "";
 	#endregion
 
 	#region public

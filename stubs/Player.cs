@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal float resumeAt;
 		internal int startFrame;
 		internal bool done;
-		internal bool Runs(IEnumerator routine) => stack.Contains(routine);
 	}
 
 	public static class Player

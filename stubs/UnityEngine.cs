@@ -32,18 +32,16 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static bool down, up;
+		static bool up;
 		public static Vector3 mousePosition;
 		public static DeviceOrientation deviceOrientation => Player.Orientation;
-		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
-		public static bool GetMouseButton(int button) => button == 0 && down;
 		internal static void Touch(Vector3 position)
 		{
 			mousePosition = position;
-			down = up = true;
+			up = true;
 		}
-		internal static void EndFrame() => down = up = false;
+		internal static void EndFrame() => up = false;
 	}
 
 	public static class Debug

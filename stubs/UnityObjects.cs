@@ -128,9 +128,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Player.Call(this, methodName));
-		public void StopCoroutine(IEnumerator routine) => Player.coroutines.RemoveAll(c => c.owner == this && c.Runs(routine));
-		public void StopCoroutine(Coroutine routine) => Player.coroutines.Remove(routine);
 		public void StopCoroutine(string methodName) => Player.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
 		public void StopAllCoroutines() => Player.coroutines.RemoveAll(c => c.owner == this);
 		public void Invoke(string methodName, float time) => Player.invokes.Add((Time.time + time, this, methodName));

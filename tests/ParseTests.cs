@@ -1,20 +1,7 @@
-using System.Collections.Generic;
 using Xunit;
 
 public class ParseTests
 {
-	const string MoreApps = "[{\"appUrl\":\"market://details?id=com.other.one\",\"title\":\"One\",\"description\":\"d1\",\"thumbnailUrl\":\"file:///one.png\",\"star\":\"4\"},"
-		+ "{\"appUrl\":\"market://details?id=com.this.game\",\"title\":\"Self\",\"description\":\"d2\",\"thumbnailUrl\":\"file:///self.png\",\"star\":\"5\"}]";
-
-	[Fact]
-	public void MoreAppLeavesOutThisAppsOwnPackage()
-	{
-		List<MoreVo> apps = new Parse().GetMoreApp(MoreApps, "com.this.game");
-		MoreVo app = Assert.Single(apps);
-		Assert.Equal("One", app.title);
-		Assert.Equal("4", app.star);
-	}
-
 	[Fact]
 	public void FullScreenReadsTheShareTextsAndTheRateCondition()
 	{

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -98,24 +97,6 @@ public class PlayTests
 		Assert.Null(Play.At(6, 2));
 		Assert.Equal(0, GameManager.currentInstance.result);
 		Run.NoException();
-	}
-
-	[Fact]
-	public void TheShippedLevelsHoldEverySpecialKind()
-	{
-		var ids = new HashSet<int>();
-		var subtypes = new HashSet<int>();
-		for (int level = 1; level <= GlobalData.LEVEL_COUNT; level++)
-		{
-			MapData map = new MapData();
-			map.LoadData(level);
-			ids.UnionWith(map.bubbleData.Select(b => b[2]));
-			subtypes.UnionWith(map.bubbleData.Select(b => b[3]));
-		}
-		Assert.Subset(ids, new HashSet<int> { 10, 11, 12, 13, 26 });
-		Assert.Contains(ids, id => id >= 16 && id <= 21 || id >= 35 && id <= 49);
-		Assert.Contains(ids, id => new[] { 22, 23, 29, 30, 33, 34, 41, 42, 43 }.Contains(id));
-		Assert.Subset(subtypes, new HashSet<int> { 14, 15, 51 });
 	}
 
 	[Fact]

@@ -18,8 +18,6 @@ public class SmallComponentTests
 	public void PlayScalesItsWallsRemovesFinishedEffectsAndBringsInTheSquirrelOnAWin()
 	{
 		Play.Level(6);
-		Assert.Equal(-2.66f, GameplayController.LeftWall, 2);
-		Assert.Equal(2.66f, GameplayController.RightWall, 2);
 		Run.Click("bottleRed");
 		Player.Wait(3f);
 		Play.ShootAt(5, 3, 1.5f);
@@ -32,6 +30,12 @@ public class SmallComponentTests
 		Assert.True(Run.Logged("[animator] Canvas/WinMenu/SquirrelFace: End"));
 		Player.Wait(5f);
 		Assert.Null(Run.Find("SquirrelFace"));
+		Screen.width = 600;
+		Run.Click("Replay");
+		Player.Wait(2f);
+		Assert.Equal(-3.35f, GameplayController.LeftWall, 2);
+		Assert.Equal(3.35f, GameplayController.RightWall, 2);
+		Assert.Equal(1.25f, GameplayController.scaleRate, 2);
 		Run.NoException();
 	}
 }

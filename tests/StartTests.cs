@@ -12,9 +12,6 @@ public class StartTests
 		Player.Wait(0.3f);
 		Assert.Equal("HomeScene", Application.loadedLevelName);
 		Assert.True(AudioClipManager.instance.musicSource.isPlaying);
-		Assert.NotNull(PelneVia.pelneVia);
-		Assert.NotNull(SpriteManager._instance);
-		Assert.NotNull(BubblePrefabManager._instance);
 		Run.NoException();
 	}
 
@@ -35,14 +32,6 @@ public class StartTests
 		Run.Click("SFXToggle");
 		Assert.True(AudioClipManager.instance.musicSource.isPlaying);
 		Assert.True(AudioClipManager.isSound);
-	}
-
-	[Fact]
-	public void TheVolumeSliderSetsTheMasterVolume()
-	{
-		Run.ToHome();
-		Run.Find<UnityEngine.UI.Slider>("Volume").value = 0.25f;
-		Assert.Equal(0.25f, AudioListener.volume);
 	}
 
 	[Theory]

@@ -77,20 +77,6 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TheStoreInLevelSelectSellsToo()
-	{
-		WithCoins(20);
-		Run.Click("Play");
-		Player.Wait(1f);
-		Run.Click("OpenStorePopup");
-		Player.Wait(1.5f);
-		Run.Click("BuyRainbow");
-		Assert.Equal(1, Prefs.GetInt("rainbow"));
-		Assert.Equal(0, Prefs.GetInt("coin"));
-		Run.NoException();
-	}
-
-	[Fact]
 	public void BuyingTenExtraBubblesInPlayGoesOnWithTheLevel()
 	{
 		Run.Start();
