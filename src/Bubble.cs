@@ -937,7 +937,7 @@ public class Bubble : MonoBehaviour
 		{
 			if (subID == 51)
 			{
-				num += 510;
+				num += 520;
 				eachBubblePoint = "520";
 			}
 			else

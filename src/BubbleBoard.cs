@@ -178,7 +178,7 @@ public class BubbleBoard : IBubbleBoard {
 		positionX = positionX < 0 ? 0 : positionX > 11 ? 11 : positionX;
             
 		if (y < lengthY) {
-			while (y < lengthY && _bubblesArray [y, positionX] != null && y>=0) {
+			while (y>=0 && y < lengthY && _bubblesArray [y, positionX] != null) {
                 root.transform.position -= backVector;
                 if (root.transform.position.x <= GameplayController.LeftWall + Bubble.BUBBLE_RADIUS / 2){
                     backVector.x *= -1;
@@ -571,7 +571,7 @@ public class BubbleBoard : IBubbleBoard {
 		if (_bubbleList.Count > 0) {
 			int time = 0;
 			while (result < 0 || result >= 4 || (count >= 2 && result == color1)) {
-				result = _bubbleList[UnityEngine.Random.Range(0, _bubbleList.Count - 1)].ID;
+				result = _bubbleList[UnityEngine.Random.Range(0, _bubbleList.Count)].ID;
 				time ++;
 				if (time >= 10) {
 					break;
@@ -957,7 +957,7 @@ public class BubbleBoard : IBubbleBoard {
 						b.rootDelay = root.rootDelay;
 					} else {
 						b.dieDelayCount += Mathf.Abs( root._positionX - b._positionX) + 10+ root.dieDelayCount;
-						b.rootDelay = b;
+						b.rootDelay = root;
 					}
 					if (b.effectID > 0 ){
 						UpdateProccessListForSpecialBubble(b,_connectedList);
@@ -1163,7 +1163,7 @@ public class BubbleBoard : IBubbleBoard {
 		}
 		for (int i = fromCol; i <=toCol; i ++) {
 			for (int j = fromRow; j <= toRow; j ++) {
-				if (mapData.mapSizeY - j >= 0) {
+				if (mapData.mapSizeY - j >= 0 && mapData.mapSizeY - j < lengthY) {
 					foundBubble = _bubblesArray [mapData.mapSizeY - j, i];
 					if (foundBubble != null) {
 						this.AddToContainer (root, container, foundBubble);
@@ -1210,7 +1210,7 @@ public class BubbleBoard : IBubbleBoard {
 		_nextProcessList.Add (root);
 		for (int i = 0; i < 12; i ++) {
 			for (int j = root._positionY - 3; j <= root._positionY + 3; j ++) {
-				if (mapData.mapSizeY - j >= 0) {
+				if (mapData.mapSizeY - j >= 0 && mapData.mapSizeY - j < lengthY) {
 					Bubble foundBubble = _bubblesArray [mapData.mapSizeY - j, i];
 					if (foundBubble != null && !_nextProcessList.Contains (foundBubble) && CanRemovable (foundBubble)) {
 						foundBubble.isInSpecialList = true;//lat roi Kill
@@ -1230,7 +1230,7 @@ public class BubbleBoard : IBubbleBoard {
 
 		for (int i = 11; i >= 0; i --) {
 			for (int j = root._positionY - 3; j <= root._positionY + 3; j ++) {
-				if (mapData.mapSizeY - j >= 0) {
+				if (mapData.mapSizeY - j >= 0 && mapData.mapSizeY - j < lengthY) {
 					Bubble foundBubble = _bubblesArray [mapData.mapSizeY - j, i];
 					if (foundBubble != null && !_nextProcessList.Contains (foundBubble) && CanRemovable (foundBubble)) {
 						foundBubble.isInSpecialList = true;//lat roi Kill

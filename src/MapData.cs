@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -64,15 +65,15 @@ public class MapData
                     tutorialArrow.direction = (Direction)int.Parse((string)xTutorialArrow.Attribute("direction"));
                     tutorialArrow.hudAnchor = (string)xTutorialArrow.Attribute("HUDAnchor");
                     tutorialArrow.hudSUIButtonOverride = (string)xTutorialArrow.Attribute("HUDSUIButtonOverride");
-                    tutorialArrow.xloc = float.Parse((string)xTutorialArrow.Attribute("xloc"));
-                    tutorialArrow.yloc = float.Parse((string)xTutorialArrow.Attribute("yloc"));
+                    tutorialArrow.xloc = float.Parse((string)xTutorialArrow.Attribute("xloc"), CultureInfo.InvariantCulture);
+                    tutorialArrow.yloc = float.Parse((string)xTutorialArrow.Attribute("yloc"), CultureInfo.InvariantCulture);
                     tutorialArrows.Add(tutorialArrow);
                 }
                 tutorial.tutorialArrows = tutorialArrows;
                 tutorial.useArtPrefab = (string)xTile.Attribute("useArtPrefab");
                 tutorial.world = tworld;
-                tutorial.xloc = float.Parse((string)xTile.Attribute("xloc"));
-                tutorial.yloc = float.Parse((string)xTile.Attribute("yloc"));
+                tutorial.xloc = float.Parse((string)xTile.Attribute("xloc"), CultureInfo.InvariantCulture);
+                tutorial.yloc = float.Parse((string)xTile.Attribute("yloc"), CultureInfo.InvariantCulture);
                 break;
             }
         }
@@ -101,10 +102,10 @@ public class MapData
         targets[1] = int.Parse((string)xTiles.Attribute("star2"));
         targets[2] = int.Parse((string)xTiles.Attribute("star3"));
         moves = int.Parse((string)xTiles.Attribute("remainingBubble"));
-        bombFill = float.Parse((string)xTiles.Attribute("bombFill"));
-        horzFill = float.Parse((string)xTiles.Attribute("horzFill"));
-        snakeFill = float.Parse((string)xTiles.Attribute("snakeFill"));
-        fireFill = float.Parse((string)xTiles.Attribute("fireFill"));
+        bombFill = float.Parse((string)xTiles.Attribute("bombFill"), CultureInfo.InvariantCulture);
+        horzFill = float.Parse((string)xTiles.Attribute("horzFill"), CultureInfo.InvariantCulture);
+        snakeFill = float.Parse((string)xTiles.Attribute("snakeFill"), CultureInfo.InvariantCulture);
+        fireFill = float.Parse((string)xTiles.Attribute("fireFill"), CultureInfo.InvariantCulture);
         forcedFirstBubble = int.Parse((string)xTiles.Attribute("forcedFirstBubble"));
         // A value outside 0..4 is replaced by a random one.
         if (forcedFirstBubble < 0 || forcedFirstBubble > 4) 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,7 +12,11 @@ public class LanternTests
 	[Fact]
 	public void ALanternFillsByItsColourAndWhenNotFullOffersItsFill()
 	{
+		// The level's fills are read the same where a comma is the decimal separator.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Play.Level(5);
+		CultureInfo.CurrentCulture = culture;
 		Play.Load(Red);
 		Play.ShootAt(2, 2);
 		Assert.Equal(0.5f, Water("red"), 3);
@@ -68,6 +73,36 @@ public class LanternTests
 		{
 			Assert.Null(Play.At(x, 2));
 		}
+		Run.NoException();
+	}
+
+	[Theory]
+	[InlineData("bottleYellow")]
+	[InlineData("bottleBlue")]
+	public void AThreeLanternBlastOnTheLowestRowsClearsAroundIt(string third)
+	{
+		Run.Start();
+		UnityEngine.PlayerPrefs.SetInt("coin", 100);
+		Play.Level(6, fresh: false);
+		foreach (string bottle in new[] { "bottleGreen", third })
+		{
+			Run.Click(bottle);
+			Player.Wait(1f);
+			Run.Click("BuyBooster");
+			Player.Wait(2f);
+		}
+		for (int y = 1; y >= -1; y--)
+		{
+			Play.Load(y == 0 ? 3 : 4);
+			Play.ShootAt(3, y);
+		}
+		foreach (string bottle in new[] { "bottleRed", "bottleGreen", third })
+		{
+			Run.Click(bottle);
+			Player.Wait(3f);
+		}
+		Play.ShootAt(3, -2, 8f);
+		Assert.Null(Play.At(3, 0));
 		Run.NoException();
 	}
 
