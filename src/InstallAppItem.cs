@@ -73,6 +73,10 @@ public class InstallAppItem : MonoBehaviour
             Destroy(Loading);
             www.Dispose();
         }
+        else
+        {
+            www.Dispose();
+        }
 
     }
 

@@ -82,6 +82,10 @@ public class Item : MonoBehaviour {
 			Destroy (transform.GetChild(1).gameObject);
 			www.Dispose ();
 		}
+		else
+		{
+			www.Dispose ();
+		}
 	}
 
 	string getLimit(string input, int limit){

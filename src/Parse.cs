@@ -232,6 +232,16 @@ public class Parse
 				}
 			}
 
+			// Daily Reward
+			Dictionary<string, object> daily_reward = (Dictionary<string, object>)obj [DAILYREWARD];
+
+			if (!daily_reward.ContainsKey (ERROR_CODE)) {
+				// time
+				if (daily_reward.ContainsKey (TIME)) {
+					dataInfo.daily_reward.time = (string)daily_reward [TIME];
+				}
+			}
+
 		} catch {
 
 		}

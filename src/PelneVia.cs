@@ -34,6 +34,7 @@ public class PelneVia : MonoBehaviour {
 	#endregion
 
 	private string appId;
+	private Coroutine moreAppRequest;
 
 	public string RateURL;
 
@@ -87,7 +88,7 @@ public class PelneVia : MonoBehaviour {
 
 		PlatformDependent ();
 		StartCoroutine (GetFullScreen ());
-		StartCoroutine (GetMoreApp ());
+		moreAppRequest = StartCoroutine (GetMoreApp ());
 		StartCoroutine (GetFreeCoin ());
 
 		InitAdmob ();
@@ -164,7 +165,7 @@ public class PelneVia : MonoBehaviour {
 
 	private IEnumerator IELoadImageFullScreen (string URL) {
 		if (URL.LastIndexOf ('.') != URL.Length - 4) {
-			URL = null;
+			URL = string.Empty;
 		}
 		WWW imgurl = new WWW (URL);
 
@@ -178,6 +179,7 @@ public class PelneVia : MonoBehaviour {
 			imgurl.Dispose ();
 		} else {
 			Debug.Log (imgurl.error);
+			imgurl.Dispose ();
 		}
 	}
 
@@ -185,7 +187,7 @@ public class PelneVia : MonoBehaviour {
 
 	IEnumerator IELoadImageAndAddToList (string URL, Texture2D destination) {
 		if (URL.LastIndexOf ('.') != URL.Length - 4) {
-			URL = null;
+			URL = string.Empty;
 		}
 		WWW imgurl = new WWW (URL);
 
@@ -197,6 +199,7 @@ public class PelneVia : MonoBehaviour {
 			finishLoadedAds += 1;
 		} else {
 			Debug.Log (imgurl.error);
+			imgurl.Dispose ();
 			finishLoadedAds += 1;
 		}
 	}
@@ -218,7 +221,7 @@ public class PelneVia : MonoBehaviour {
 			Parse parse = new Parse();
 			var jsonReturn = www.text;
 
-			MoreApp = parse.GetMoreApp(jsonReturn,packageName);
+			MoreApp = parse.GetMoreApp(jsonReturn,packageName) ?? new List<MoreVo> ();
 		}
 	}
 
@@ -250,7 +253,7 @@ public class PelneVia : MonoBehaviour {
 		rewardInfo.video_reward.coin = 5;
 		#endregion
 
-		yield return new WaitForSeconds(0.3f);
+		yield return moreAppRequest;
 
 		InstallApp = new List<InstallItem>();
 		for (int i = 0; i < MoreApp.Count; i++) {

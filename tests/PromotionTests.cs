@@ -61,6 +61,18 @@ public class PromotionTests
 	}
 
 	[Fact]
+	public void AMoreAppsAnswerThatCannotBeReadShowsAnEmptyPanel()
+	{
+		Run.Start();
+		PelneVia.pelneVia.urlMoreApp = "file:///promotion/fullscreen.json";
+		Player.Wait(4.5f);
+		Run.Click("MoreAppShow");
+		Player.Wait(1f);
+		Assert.Equal(0, Listed("MoreAppItem(Clone)"));
+		Run.NoException();
+	}
+
+	[Fact]
 	public void InstallingAnAppPaysItsCoinsOnceAndIsNotOfferedAgain()
 	{
 		Run.ToHome();
