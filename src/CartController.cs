@@ -44,6 +44,7 @@ public class CartController : MonoBehaviour
 		private int popupidx = -1;
 
 		private bool isAddCoin = false;
+		private Coroutine incCoins;
 
 		private int IndexPopup = 0;
 
@@ -143,6 +144,11 @@ public class CartController : MonoBehaviour
 				}
 		}
 
+		void OnDestroy ()
+		{
+				Vungle.onCachedAdAvailableEvent -= onCachedAdAvailable;
+		}
+
 		void Update ()
 		{
 				if (ChartBoostController.control.isAnyViewVisible ()) {
@@ -214,8 +220,9 @@ public class CartController : MonoBehaviour
 				int _coin = PlayerPrefs.GetInt ("coin", 0);
 				PlayerPrefs.SetInt ("coin", _coin + coin);
 				SetcoinNumber (_coin);
-				StopCoroutine ("IEIncCoins");
-				StartCoroutine (IEIncCoins (coin, _coin));
+				if (incCoins != null)
+						StopCoroutine (incCoins);
+				incCoins = StartCoroutine (IEIncCoins (coin, _coin));
 		}
 
 		public void MinusCoin (int coin)
@@ -756,8 +763,9 @@ public class CartController : MonoBehaviour
 
 		public void HideFreeCoinPopup ()
 		{
+				// From popupidx 3 on, the close coroutine itself hides the cart once its animation has run.
+				popupidx = 3;
 				CloseFreeCoinPopup ();
-				gameObject.SetActive (false);
 		}
 
 

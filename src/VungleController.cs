@@ -8,6 +8,7 @@ public class VungleController : MonoBehaviour {
 
 	public string androidAppID;
 	public string iosAppID;
+	private Coroutine incCoins;
 
 	public VungleController(){
 
@@ -69,7 +70,9 @@ public class VungleController : MonoBehaviour {
 			COIN_TEXT.text = Coin.ToString ();
 		}
 
-		StartCoroutine (IEIncCoins (coin, Coin));
+		if (incCoins != null)
+			StopCoroutine (incCoins);
+		incCoins = StartCoroutine (IEIncCoins (coin, Coin));
 	}
 
 	public void MinusCoin(int coin)

@@ -128,6 +128,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
+		public void StopCoroutine(Coroutine routine) => Player.coroutines.Remove(routine);
 		public void StopCoroutine(string methodName) => Player.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
 		public void StopAllCoroutines() => Player.coroutines.RemoveAll(c => c.owner == this);
 		public void Invoke(string methodName, float time) => Player.invokes.Add((Time.time + time, this, methodName));

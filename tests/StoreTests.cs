@@ -57,14 +57,14 @@ public class StoreTests
 		WithCoins(0);
 		Run.Click("ShowFreeCoinPopup");
 		Player.Wait(1.5f);
+		Run.Click("rateApp");
+		Assert.True(Run.Logged("[app] OpenURL https://play.google.com/store/apps/details?id=com.example.bubbleshooter"));
 		foreach (string network in new[] { "watchVideo", "chartboost", "adcolony" })
 		{
 			int before = Prefs.GetInt("coin");
 			Run.Click(network);
 			Assert.Equal(before + 5, Prefs.GetInt("coin"));
 		}
-		Run.Click("rateApp");
-		Assert.True(Run.Logged("[app] OpenURL https://play.google.com/store/apps/details?id=com.example.bubbleshooter"));
 		Player.Wait(3f);
 		Assert.Equal("35", Run.Find<Text>("Coins").text);
 		Assert.False(Player.Click("rateApp"));
