@@ -141,8 +141,9 @@ public class BubblePrefabManager : MonoBehaviour
 
     void OnDestroy()
     {
-        // After this, the static getters return null until another instance registers.
-        _instance = null;
+        // Only the registered instance clears _instance; after that the static getters return null
+        // until another instance registers.
+        if (_instance == this) _instance = null;
     }
 
     /// <summary>

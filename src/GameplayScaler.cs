@@ -49,7 +49,7 @@ public class GameplayScaler : MonoBehaviour
                 m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
                 break;
             case ScalePolicy.HEIGHT_ONLY:
-                percentScale = (float)Screen.height / baseRatio;
+                percentScale = (float)Screen.height / (BASE_HEIGHT / BASE_WIDTH * Screen.width);
                 m_tranform.localScale = new Vector3(m_tranform.localScale.x, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
                 break;
             case ScalePolicy.WIDTH_ONLY:

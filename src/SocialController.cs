@@ -42,6 +42,7 @@ public class SocialController{
 				string.Empty
 				);
 		}else{
+			SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction -= OnAuthThenPost;
 			SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction += OnAuthThenPost;
 			SA_Singleton<SPFacebook>.instance.Login ();
 		}
@@ -84,7 +85,7 @@ public class SocialController{
 	}
 
 	void OnAuthThenPost(FBResult result){
-		
+		SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction -= OnAuthThenPost;
 		if(SA_Singleton<SPFacebook>.instance.IsLoggedIn){
 			
 			IsAuntificated = true;

@@ -39,7 +39,7 @@ public class SquirrelFaceController : MonoBehaviour {
         while (Vector3.Distance(transform.localPosition, destination) >= 0.1f)
         {
             timeThrough += Time.deltaTime;
-            Vector3 target = Vector3.Lerp(initialPosition, destination, timeThrough);
+            Vector3 target = Vector3.Lerp(initialPosition, destination, timeThrough / speed);
             transform.localPosition = target;
 
             yield return null;

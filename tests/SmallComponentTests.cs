@@ -26,7 +26,7 @@ public class SmallComponentTests
 		Assert.DoesNotContain(Player.ActiveObjects, o => o.name == "fire_effect(Clone)");
 		for (int i = 0; i < 600 && Run.Find("WinMenu") == null; i++) Player.Frame();
 		Assert.NotNull(Run.Find("SquirrelFace"));
-		Player.Wait(1.5f);
+		Player.Wait(0.2f);
 		Assert.True(Run.Logged("[animator] Canvas/WinMenu/SquirrelFace: End"));
 		Player.Wait(5f);
 		Assert.Null(Run.Find("SquirrelFace"));
