@@ -71,12 +71,8 @@ public class InstallAppItem : MonoBehaviour
             icon.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             PelneVia.pelneVia.IconInstallAppList[iteminfo.id] = icon.sprite;
             Destroy(Loading);
-            www.Dispose();
         }
-        else
-        {
-            www.Dispose();
-        }
+        www.Dispose();
 
     }
 

@@ -80,12 +80,8 @@ public class Item : MonoBehaviour {
 			
 			image.sprite = sprite;
 			Destroy (transform.GetChild(1).gameObject);
-			www.Dispose ();
 		}
-		else
-		{
-			www.Dispose ();
-		}
+		www.Dispose ();
 	}
 
 	string getLimit(string input, int limit){

@@ -176,11 +176,10 @@ public class PelneVia : MonoBehaviour {
 		if (imgurl.error == null) {
 			FullSceenImage = new Texture2D (1, 1, TextureFormat.ATC_RGB4, false);
 			FullSceenImage.LoadImage (imgurl.bytes);
-			imgurl.Dispose ();
 		} else {
 			Debug.Log (imgurl.error);
-			imgurl.Dispose ();
 		}
+		imgurl.Dispose ();
 	}
 
 
@@ -195,13 +194,12 @@ public class PelneVia : MonoBehaviour {
 		
 		if (imgurl.error == null) {
 			destination.LoadImage (imgurl.bytes);
-			imgurl.Dispose ();
 			finishLoadedAds += 1;
 		} else {
 			Debug.Log (imgurl.error);
-			imgurl.Dispose ();
 			finishLoadedAds += 1;
 		}
+		imgurl.Dispose ();
 	}
 
 	IEnumerator GetMoreApp ()
