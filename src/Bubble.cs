@@ -100,29 +100,29 @@ public class Bubble : MonoBehaviour
 
 	public static float BUBBLE_SCALE = 1f;
 
-	private new WaitForSeconds zeroPointTwentyFive = new WaitForSeconds(0.25f);
+	private WaitForSeconds zeroPointTwentyFive = new WaitForSeconds(0.25f);
 
-	private new WaitForSeconds zeroPointZeroTwo = new WaitForSeconds(0.1f);
+	private WaitForSeconds zeroPointOne = new WaitForSeconds(0.1f);
 
-	private new WaitForSeconds oneSecond = new WaitForSeconds(1f);
+	private WaitForSeconds oneSecond = new WaitForSeconds(1f);
 
-	private new WaitForSeconds zeroPointFive = new WaitForSeconds(0.5f);
+	private WaitForSeconds zeroPointFive = new WaitForSeconds(0.5f);
 
-	private new WaitForSeconds onePointTwo = new WaitForSeconds(1.2f);
+	private WaitForSeconds onePointTwo = new WaitForSeconds(1.2f);
 
-	private new WaitForSeconds onePointFive = new WaitForSeconds(1.5f);
+	private WaitForSeconds onePointFive = new WaitForSeconds(1.5f);
 
-	private new WaitForSeconds onePointEight = new WaitForSeconds(1.8f);
+	private WaitForSeconds onePointEight = new WaitForSeconds(1.8f);
 
-	private new WaitForSeconds zeroPointEight = new WaitForSeconds(0.8f);
+	private WaitForSeconds zeroPointEight = new WaitForSeconds(0.8f);
 
-	private new WaitForSeconds twoPointThree = new WaitForSeconds(2.3f);
+	private WaitForSeconds twoPointThree = new WaitForSeconds(2.3f);
 
-	private new WaitForSeconds zeroPointTwo = new WaitForSeconds(0.2f);
+	private WaitForSeconds zeroPointTwo = new WaitForSeconds(0.2f);
 
-	private new WaitForSeconds zeroPointSix = new WaitForSeconds(0.6f);
+	private WaitForSeconds zeroPointSix = new WaitForSeconds(0.6f);
 
-	private new WaitForSeconds popWait = new WaitForSeconds(0.4f);
+	private WaitForSeconds popWait = new WaitForSeconds(POP_WAIT);
 
 	private const float TEXT_WAIT = 0.8f;
 
@@ -170,7 +170,7 @@ public class Bubble : MonoBehaviour
 
 	private void Awake()
 	{
-		m_transform = base.transform;
+		m_transform = transform;
 		rigid = GetComponent<Rigidbody2D>();
 		gameplayController =  GameObject.Find("GameSceneController").GetComponent<GameplayController>();
 	}
@@ -276,34 +276,34 @@ public class Bubble : MonoBehaviour
 
 	public void ChangeRandomColor()
 	{
-		int num = UnityEngine.Random.Range(0, 4);
-		while (num == ID)
+		int newID = UnityEngine.Random.Range(0, 4);
+		while (newID == ID)
 		{
-			num = UnityEngine.Random.Range(0, 4);
+			newID = UnityEngine.Random.Range(0, 4);
 		}
-		ID = num;
+		ID = newID;
 		ShowingPart.GetComponent<SpriteRenderer>().sprite = SpriteManager.GetSprite(ID, 0);
 		anim.Rebind();
 	}
 
-	public void AttachFire2(int ID)
+	public void AttachEffectPart(int ID)
 	{
-		int num = -1;
+		int newColorID = -1;
 		if (ID == 7)
 		{
-			vinePart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref num)));
+			vinePart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref newColorID)));
 			vinePart.transform.position = m_transform.position;
 			vinePart.transform.SetParent(s_transform, true);
 		}
 		else if (ID == 8)
 		{
-			sunPart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref num)));
+			sunPart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref newColorID)));
 			sunPart.transform.position = m_transform.position;
 			sunPart.transform.SetParent(s_transform, true);
 		}
 		if (ID == 5)
 		{
-			firePart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref num)));
+			firePart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref newColorID)));
 			firePart.transform.position = m_transform.position;
 			firePart.transform.SetParent(s_transform, true);
 			firePart.transform.localScale = Vector3.one;
@@ -311,7 +311,7 @@ public class Bubble : MonoBehaviour
 		}
 		if (ID == 6)
 		{
-			waterPart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref num)));
+			waterPart = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(ID, ref newColorID)));
 			waterPart.transform.position = m_transform.position;
 			waterPart.transform.SetParent(s_transform, true);
 			waterPart.transform.localScale = Vector3.one;
@@ -333,18 +333,18 @@ public class Bubble : MonoBehaviour
 			m_transform.position = new Vector3(m_transform.position.x + 1.2f * velocity.x, m_transform.position.y + 1.2f * velocity.y, m_transform.position.z);
 			if (motionDelegate != null)
 			{
-				int num = motionDelegate(m_transform.position, this);
-				switch (num)
+				int wall = motionDelegate(m_transform.position, this);
+				switch (wall)
 				{
 				case 1:
 					AudioClipManager.instance.Bounce();
-					velocity.x = 0f - velocity.x;
+					velocity.x = -velocity.x;
 					metWall = true;
 					m_transform.position = new Vector3(GameplayController.LeftWall + BUBBLE_RADIUS / 2f, m_transform.position.y, m_transform.position.z);
 					break;
 				case 2:
 					AudioClipManager.instance.Bounce();
-					velocity.x = 0f - velocity.x;
+					velocity.x = -velocity.x;
 					metWall = true;
 					m_transform.position = new Vector3(GameplayController.RightWall - BUBBLE_RADIUS / 2f, m_transform.position.y, m_transform.position.z);
 					break;
@@ -427,7 +427,7 @@ public class Bubble : MonoBehaviour
 		for (int i = 0; i < ChainList.Count; i++)
 		{
 			ChainList[i].UnLock();
-			yield return zeroPointZeroTwo;
+			yield return zeroPointOne;
 		}
 	}
 
@@ -436,11 +436,11 @@ public class Bubble : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		AudioClipManager.instance.UnLockEnd();
 		Vector3 facePost = m_transform.position;
-		GameObject obj = Instantiate(face, facePost, Quaternion.identity) as GameObject;
-		MovingQueue mq = obj.GetComponent<MovingQueue>();
+		GameObject kidFace = Instantiate(face, facePost, Quaternion.identity) as GameObject;
+		MovingQueue mq = kidFace.GetComponent<MovingQueue>();
 		yield return zeroPointFive;
 		mq.moveTo(gameplayController.CFP.transform.position, 0.6f);
-		Destroy(obj, 0.62f);
+		Destroy(kidFace, 0.62f);
 		Kid kit = s_transform.GetComponentInChildren<Kid>();
 		kit.transform.position = kit.transform.position + new Vector3(0f, -0.2f, 0f);
 		gameplayController.AddKitToKitList(kit);
@@ -448,9 +448,9 @@ public class Bubble : MonoBehaviour
 		kit.transform.parent = null;
 		kit.transform.localScale = Vector3.one;
 		kit.Move();
-		yield return new WaitForSeconds(0.6f);
-		GameObject obj1 = Instantiate(Particle, gameplayController.CFP.transform.position, Quaternion.identity) as GameObject;
-		Destroy(obj1, 0.8f);
+		yield return zeroPointSix;
+		GameObject particle = Instantiate(Particle, gameplayController.CFP.transform.position, Quaternion.identity) as GameObject;
+		Destroy(particle, 0.8f);
 	}
 
 	private IEnumerator ActiveDeath()
@@ -459,7 +459,7 @@ public class Bubble : MonoBehaviour
 		animator.enabled = true;
 		animator.Play("DeathExplose");
 		AudioClipManager.instance.DeathHit();
-		yield return new WaitForSeconds(0.8f);
+		yield return zeroPointEight;
 		gameplayController.AnnounceDefeated();
 	}
 
@@ -539,7 +539,7 @@ public class Bubble : MonoBehaviour
 				AudioClipManager.instance.Fire();
 				AudioClipManager.instance.Water();
 				StartCoroutine(Effect.instance.ActiveFire(_positionX, _positionY, m_transform.parent));
-				yield return new WaitForSeconds(0.6f);
+				yield return zeroPointSix;
 				StartCoroutine(Effect.instance.ActiveWaterCombineEffect(m_transform, _positionX, 12, _positionY - 1, _positionY + 1, 1));
 				StartCoroutine(Effect.instance.ActiveWaterCombineEffect(m_transform, _positionX - 1, 0, _positionY - 1, _positionY + 1, 1));
 				break;
@@ -663,9 +663,9 @@ public class Bubble : MonoBehaviour
 				ShowingPart.SetActive(false);
 				AudioClipManager.instance.Dragon1();
 				Effect.instance.BurstDragon(m_transform.position);
-				yield return new WaitForSeconds(0.8f);
+				yield return zeroPointEight;
 				Effect.instance.CreateCrystal();
-				yield return new WaitForSeconds(0.2f);
+				yield return zeroPointTwo;
 				Effect.instance.EnableBird();
 				yield return new WaitForSeconds(4.5f);
 				Effect.instance.DisableBird();
@@ -691,7 +691,7 @@ public class Bubble : MonoBehaviour
 		}
 		yield return new WaitForSeconds(1.1f);
 		ShowingPart.GetComponent<SpriteRenderer>().enabled = false;
-		base.transform.parent = null;
+		transform.parent = null;
 		bubbleScored.SetActive(false);
 	}
 
@@ -711,12 +711,12 @@ public class Bubble : MonoBehaviour
 	{
 		HideAllPart();
 		int newColorID = -1;
-		GameObject gameObject = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(156, ref newColorID)));
-		gameObject.transform.parent = m_transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		Animator component = gameObject.GetComponent<Animator>();
-		component.enabled = true;
-		component.Play("Dragon");
+		GameObject dragon = ((GameObject)Object.Instantiate(BubblePrefabManager.GetPrefab(156, ref newColorID)));
+		dragon.transform.parent = m_transform;
+		dragon.transform.localPosition = Vector3.zero;
+		Animator animator = dragon.GetComponent<Animator>();
+		animator.enabled = true;
+		animator.Play("Dragon");
 	}
 
 	private void HideAllPart()
@@ -737,56 +737,55 @@ public class Bubble : MonoBehaviour
 
 	private void ActiveSpecialEffect(Vector3 position, GameObject prefab, string animation, bool needParent = false)
 	{
-		GameObject gameObject = ((GameObject)Object.Instantiate(prefab));
+		GameObject effect = ((GameObject)Object.Instantiate(prefab));
 		if (needParent)
 		{
-			gameObject.transform.parent = m_transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.zero;
+			effect.transform.parent = m_transform;
+			effect.transform.localPosition = Vector3.zero;
+			effect.transform.localScale = Vector3.zero;
 		}
 		else
 		{
-			gameObject.transform.position = position;
-			gameObject.transform.localScale = Vector3.one;
+			effect.transform.position = position;
+			effect.transform.localScale = Vector3.one;
 		}
-		Animator component = gameObject.GetComponent<Animator>();
-		component.Play(animation);
+		Animator animator = effect.GetComponent<Animator>();
+		animator.Play(animation);
 	}
 
 	private void ShowScoredPopup(Vector3 lowestPosition, string eachBubblePoint, string comboContent)
 	{
 		bubbleScored.SetActive(true);
-		TextMesh component = bubbleScored.GetComponent<TextMesh>();
-		component.text = eachBubblePoint;
+		TextMesh scoreText = bubbleScored.GetComponent<TextMesh>();
+		scoreText.text = eachBubblePoint;
 		Vector3 position = m_transform.position;
 		position.y += 0.3f;
 		position.z--;
 		bubbleScored.GetComponent<MovingQueue>().moveTo(position, 0.8f);
-		TextMesh textMesh = new TextMesh();
 		if (comboContent != string.Empty && lowestPosition != Vector3.zero)
 		{
 			AudioClipManager.instance.Combo2();
-			GameObject obj = ((GameObject)Object.Instantiate(ComboPrefab));
-			string text = comboContent.Substring(0, comboContent.Length - 1);
-			int num = System.Convert.ToInt32(comboContent.Substring(comboContent.Length - 1));
-			textMesh = obj.transform.GetChild(0).GetComponent<TextMesh>();
-			textMesh.text = text;
-			obj.transform.GetChild(1).transform.localPosition = new Vector3((float)text.Length * 0.5f, -0.25f, 0f);
-			obj.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = ComboSprites[num];
+			GameObject combo = ((GameObject)Object.Instantiate(ComboPrefab));
+			string comboText = comboContent.Substring(0, comboContent.Length - 1);
+			int comboKind = System.Convert.ToInt32(comboContent.Substring(comboContent.Length - 1));
+			TextMesh textMesh = combo.transform.GetChild(0).GetComponent<TextMesh>();
+			textMesh.text = comboText;
+			combo.transform.GetChild(1).localPosition = new Vector3(comboText.Length * 0.5f, -0.25f, 0f);
+			combo.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = ComboSprites[comboKind];
 			if (lowestPosition.x < -2f || lowestPosition.x > 0.5f)
 			{
-				obj.transform.position = new Vector3(0f, lowestPosition.y, -1f);
+				combo.transform.position = new Vector3(0f, lowestPosition.y, -1f);
 				position = new Vector3(0f, lowestPosition.y, -1f);
 			}
 			else
 			{
-				obj.transform.position = lowestPosition;
+				combo.transform.position = lowestPosition;
 				position = lowestPosition;
 			}
 			position.y += 0.3f;
-			MovingQueue component2 = obj.GetComponent<MovingQueue>();
-			component2.moveTo(position, 0.8f);
-			Destroy(obj, 0.8f);
+			MovingQueue comboMove = combo.GetComponent<MovingQueue>();
+			comboMove.moveTo(position, 0.8f);
+			Destroy(combo, 0.8f);
 		}
 	}
 
@@ -814,7 +813,7 @@ public class Bubble : MonoBehaviour
 		m_transform.parent = null;
 		if (rigid == null)
 		{
-			rigid = base.gameObject.AddComponent<Rigidbody2D>();
+			rigid = gameObject.AddComponent<Rigidbody2D>();
 			rigid.angularDrag = 0.12f;
 		}
 		rigid.isKinematic = false;
@@ -863,8 +862,8 @@ public class Bubble : MonoBehaviour
 		anim.Play("Break");
 		yield return popWait;
 		ShowScoredPopup(lowestPostion, eachBubblePoint, comboPoint);
-		yield return new WaitForSeconds(0.8f);
-		base.transform.parent = null;
+		yield return zeroPointEight;
+		transform.parent = null;
 		bubbleScored.SetActive(false);
 	}
 
@@ -876,7 +875,7 @@ public class Bubble : MonoBehaviour
 		m_transform.parent = null;
 		if (rigid == null)
 		{
-			rigid = base.gameObject.AddComponent<Rigidbody2D>();
+			rigid = gameObject.AddComponent<Rigidbody2D>();
 			rigid.angularDrag = 0.15f;
 		}
 		rigid.isKinematic = false;
@@ -901,27 +900,27 @@ public class Bubble : MonoBehaviour
 
 	public int CalculatePoint(Vector3 lowestPosition, bool isUnlink, int count)
 	{
-		int num = 0;
-		int num2 = 0;
+		int point = 0;
+		int comboBonus = 0;
 		if (!isUnlink)
 		{
 			if (subID == 51)
 			{
-				num += 510;
+				point += 510;
 				eachBubblePoint = "510";
 			}
 			else
 			{
-				num += 10;
+				point += 10;
 				eachBubblePoint = "10";
 			}
 			if (gameplayController.shootScoredCount <= 7)
 			{
-				num2 = (gameplayController.shootScoredCount - 1) * 10;
-				num += num2;
-				if (lowestPosition != Vector3.zero && num2 > 0)
+				comboBonus = (gameplayController.shootScoredCount - 1) * 10;
+				point += comboBonus;
+				if (lowestPosition != Vector3.zero && comboBonus > 0)
 				{
-					comboPoint = (count * num2).ToString() + "0";
+					comboPoint = (count * comboBonus).ToString() + "0";
 				}
 			}
 			else
@@ -930,29 +929,29 @@ public class Bubble : MonoBehaviour
 				{
 					comboPoint = (count * 60).ToString() + "1";
 				}
-				num += 60;
+				point += 60;
 			}
 		}
 		else
 		{
 			if (subID == 51)
 			{
-				num += 520;
+				point += 520;
 				eachBubblePoint = "520";
 			}
 			else
 			{
-				num += 20;
+				point += 20;
 				eachBubblePoint = "20";
 			}
-			num2 = gameplayController.shootDropedCount * 2 * 20;
-			num += num2;
+			comboBonus = gameplayController.shootDropedCount * 2 * 20;
+			point += comboBonus;
 			if (lowestPosition != Vector3.zero)
 			{
-				comboPoint = (count * num2).ToString() + "2";
+				comboPoint = (count * comboBonus).ToString() + "2";
 			}
 		}
-		return num;
+		return point;
 	}
 
 	public void moveTo(Vector3 destination, float duration, Vector3 manipulate = default(Vector3))

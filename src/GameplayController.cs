@@ -362,7 +362,7 @@ public class GameplayController : MonoBehaviour
 
 	public void UpdateLoadedBubble(int id)
 	{
-		_loadedBubble.AttachFire2(id);
+		_loadedBubble.AttachEffectPart(id);
 		_loadedBubble.UpdateEffectID(id);
 	}
 
