@@ -35,7 +35,7 @@ public class BoosterManager : MonoBehaviour
     public void ShowBooster()
     {
         //load booster from PlayerPrefs
-        LoadBooster2();
+        LoadBooster();
         UpdateBoosterItem(rainBow, rainBowCount);
         UpdateBoosterItem(superAim, superAimCount);
         UpdateBoosterItem(superSwap, superSwapCount);
@@ -85,13 +85,13 @@ public class BoosterManager : MonoBehaviour
 					if(gamePlayController.State != (int)GameplayController.Running.POST_SHOOTING && 
 						gamePlayController.State != (int)GameplayController.Running.POST_HIT )
 					{
-						GameObject prefab1 = BubblePrefabManager.GetPrefab(9, ref index);							
-						gamePlayController._loadedBubble._rainbowPart = Instantiate(prefab1) as GameObject;
+						GameObject prefab = BubblePrefabManager.GetPrefab(9, ref index);							
+						gamePlayController._loadedBubble._rainbowPart = Instantiate(prefab) as GameObject;
 						gamePlayController._loadedBubble._rainbowPart.transform.position = gamePlayController._loadedBubble.transform.position;
 						// Passing true keeps the world position set above, and the scale is then
 						// reset to the prefab's own.
 						gamePlayController._loadedBubble._rainbowPart.transform.SetParent(gamePlayController._loadedBubble.ShowingPart.transform, true);                    
-						gamePlayController._loadedBubble._rainbowPart.transform.localScale = prefab1.transform.localScale;
+						gamePlayController._loadedBubble._rainbowPart.transform.localScale = prefab.transform.localScale;
 						gamePlayController._loadedBubble.effectID = 16;
 						// The plain sprite is hidden so only the rainbow overlay shows.
 						gamePlayController._loadedBubble.ShowingPart.GetComponent<SpriteRenderer>().enabled = false;
@@ -136,17 +136,17 @@ public class BoosterManager : MonoBehaviour
 							// into the waiting slot.
 							Bubble b = listBubbles[listBubbles.Count - 1];
 							listBubbles.RemoveAt(listBubbles.Count - 1);
-							int idRanom = -1;
+							int idRandom = -1;
 							// A result of -1 is retried until GetRandomColor returns a colour.
-							while (idRanom == -1)
+							while (idRandom == -1)
 							{
-								idRanom = gamePlayController._bubbleBoard.GetRandomColor(); 
+								idRandom = gamePlayController._bubbleBoard.GetRandomColor(); 
 							}
 							b.transform.position = gamePlayController.PosWaitingPosition.position;
                         
 							b.transform.localScale = new Vector3(Bubble.BUBBLE_SCALE,Bubble.BUBBLE_SCALE,1f);
-							b.SetBubbleColor(idRanom);
-							b.UpdateEffectID(idRanom);
+							b.SetBubbleColor(idRandom);
+							b.UpdateEffectID(idRandom);
 							b.gameObject.SetActive(true);
 							gamePlayController._postWaitingBubble = b;
 						}
@@ -204,11 +204,11 @@ public class BoosterManager : MonoBehaviour
 					if(gamePlayController.State != (int)GameplayController.Running.POST_SHOOTING && 
 						gamePlayController.State != (int)GameplayController.Running.POST_HIT )
 					{
-						GameObject prefab1 = BubblePrefabManager.GetPrefab(15, ref index);							
-						gamePlayController._loadedBubble._dragonPart = Instantiate(prefab1) as GameObject;
+						GameObject prefab = BubblePrefabManager.GetPrefab(15, ref index);							
+						gamePlayController._loadedBubble._dragonPart = Instantiate(prefab) as GameObject;
 						gamePlayController._loadedBubble._dragonPart.transform.position = gamePlayController._loadedBubble.transform.position;
 						gamePlayController._loadedBubble._dragonPart.transform.SetParent(gamePlayController._loadedBubble.ShowingPart.transform, true);                    
-						gamePlayController._loadedBubble._dragonPart.transform.localScale = prefab1.transform.localScale;
+						gamePlayController._loadedBubble._dragonPart.transform.localScale = prefab.transform.localScale;
 						// This value equals the prefab index used above.
 						gamePlayController._loadedBubble.effectID = 15;
 
@@ -243,7 +243,7 @@ public class BoosterManager : MonoBehaviour
     /// KEYITEM order is 0 rainbow, 1 super aim, 2 super swap, 3 dragon egg, and missing keys read
     /// as 0.
     /// </summary>
-    private void LoadBooster2()
+    private void LoadBooster()
     {
         rainBowCount = PlayerPrefs.GetInt(CoinManager.KEYITEM[0], 0);
         superAimCount = PlayerPrefs.GetInt(CoinManager.KEYITEM[1], 0);

@@ -72,7 +72,7 @@ public class Bottle : MonoBehaviour
 	
 	public void UseBottle(int type)
 	{
-		if (this.gamePlayController.State == 4 || this.gamePlayController.State == 5 || this.gamePlayController.isShooting == true)
+		if (this.gamePlayController.State == (int)GameplayController.Running.PRE_SHOOTING || this.gamePlayController.State == (int)GameplayController.Running.SHOOTING || this.gamePlayController.isShooting == true)
 			return;
 		
 		AudioClipManager.instance.LanternTap();
@@ -87,7 +87,7 @@ public class Bottle : MonoBehaviour
 						redEffect.transform.position = bottleRed.transform.position;
 						StartCoroutine(UseBottleInside(redEffect, 5, redWater, redAnim, redLight, redWater, ParticleRed, "RedDeactive"));
 						booster.UpdateColor(gamePlayController._loadedBubble.ID, gamePlayController._loadedBubble.ShowingPart.name, 1);
-						gamePlayController.State = 101;
+						gamePlayController.State = (int)GameplayController.Running.CHARGED;
 						this.EffectID += 1;
 					}
 				}
@@ -108,7 +108,7 @@ public class Bottle : MonoBehaviour
 						blueEffect.transform.position = bottleBlue.transform.position;
 						StartCoroutine(UseBottleInside(blueEffect, 6, blueWater, blueAnim, blueLight, blueWater, ParticleBlue, "BlueDeactive"));
 						booster.UpdateColor(gamePlayController._loadedBubble.ID, gamePlayController._loadedBubble.ShowingPart.name, 2);
-						gamePlayController.State = 101;
+						gamePlayController.State = (int)GameplayController.Running.CHARGED;
 						this.EffectID += 2;
 					}
 				}
@@ -129,7 +129,7 @@ public class Bottle : MonoBehaviour
 						greenEffect.transform.position = bottleGreen.transform.position;
 						StartCoroutine(UseBottleInside(greenEffect, 7, greenWater, greenAnim, greenLight, greenWater, ParticleGreen, "GreenDeactive"));
 						booster.UpdateColor(gamePlayController._loadedBubble.ID, gamePlayController._loadedBubble.ShowingPart.name, 3);
-						gamePlayController.State = 101;
+						gamePlayController.State = (int)GameplayController.Running.CHARGED;
 						this.EffectID += 4;
 					}
 				}
@@ -150,7 +150,7 @@ public class Bottle : MonoBehaviour
 						yellowEffect.transform.position = bottleYellow.transform.position;
 						StartCoroutine(UseBottleInside(yellowEffect, 8, yellowWater, yellowAnim, yellowLight, yellowWater, ParticleYellow, "YellowDeactive"));
 						booster.UpdateColor(gamePlayController._loadedBubble.ID, gamePlayController._loadedBubble.ShowingPart.name, 4);
-						gamePlayController.State = 101;
+						gamePlayController.State = (int)GameplayController.Running.CHARGED;
 						this.EffectID += 8;
 					}
 				}
@@ -203,7 +203,7 @@ public class Bottle : MonoBehaviour
 	
 	private bool CheckValid(int type)
 	{
-		if (gamePlayController.State == 100)
+		if (gamePlayController.State == (int)GameplayController.Running.ENDED)
 			return false;
 		
 		if (type == 1 && EffectID % 2 == 1)

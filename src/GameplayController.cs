@@ -11,7 +11,7 @@ using System.Collections.Generic;
 public class GameplayController : MonoBehaviour
 {
 	/// <summary>
-	/// The steps of a shot, as State holds them; Bottle compares with the numbers.
+	/// The steps of a shot, as State holds them.
 	/// </summary>
 	public enum Running
 	{
