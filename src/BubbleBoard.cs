@@ -48,11 +48,11 @@ public class BubbleBoard : IBubbleBoard {
 	#endregion
 
 	public float distance;
-	private Transform tmpTransform;
+	private Transform boardTransform;
 	private WaitForSeconds zeroPointNine = new WaitForSeconds(0.9f);
-	private int color1 = -1;
+	private int lastColor = -1;
 	private bool needMovingBack;
-	private int count;
+	private int lastColorCount;
 	private bool needDelay = true;
 	public static bool isMeetAnyBubble;
 	#endregion
@@ -78,7 +78,7 @@ public class BubbleBoard : IBubbleBoard {
 		_bubbleList.Clear();
 	}
 	void Awake () {
-		tmpTransform = transform;
+		boardTransform = transform;
 	}
 	// Use this for initialization
 	void Start () {
@@ -108,12 +108,12 @@ public class BubbleBoard : IBubbleBoard {
 			posY = GameplayController.TopLimit;
 		}
 		float posX = GameplayController.LeftWall-0.05f + Bubble.BUBBLE_RADIUS / 2;
-		tmpTransform.position = new Vector3(posX + GetMapDisplacement(), posY, tmpTransform.position.z);
+		boardTransform.position = new Vector3(posX + GetMapDisplacement(), posY, boardTransform.position.z);
 
-		_bubblesArray = new Bubble[mapData.mapSizeY + 5, 12];
+		_bubblesArray = new Bubble[mapData.mapSizeY + 5, _bubbleEachRow];
 		lengthY = mapData.mapSizeY + 5;
 		Camera camera = Camera.main;
-		float cameraY = tmpTransform.position.y + GameplayController.TopLimit + 1.5f;
+		float cameraY = boardTransform.position.y + GameplayController.TopLimit + 1.5f;
 		if (cameraY < 0) {
 			cameraY = 0;
 		}
@@ -131,7 +131,7 @@ public class BubbleBoard : IBubbleBoard {
 
 	private Bubble CreateBubbleAt(int x, int y, int id, int special = 0, int subID = 0, int dataValue = -1) {
 
-		GameObject newGameobject = (GameObject)UnityEngine.MonoBehaviour.Instantiate(BubblePrefab, tmpTransform.position,BubblePrefab.transform.rotation);
+		GameObject newGameobject = (GameObject)UnityEngine.MonoBehaviour.Instantiate(BubblePrefab, boardTransform.position,BubblePrefab.transform.rotation);
 		float posX = x * Bubble.BUBBLE_RADIUS + (CheckLeftDisplacement(y) ? 0 : 1) * Bubble.BUBBLE_RADIUS / 2;
 		float posY = (y - mapData.mapSizeY) * (Bubble.BUBBLE_RADIUS + reduceY);
 
@@ -142,7 +142,7 @@ public class BubbleBoard : IBubbleBoard {
 		} else {
 			newGameobject.transform.localScale = new Vector3(Bubble.BUBBLE_SCALE, Bubble.BUBBLE_SCALE, 1);
 		}
-		newGameobject.transform.SetParent(tmpTransform,false);
+		newGameobject.transform.SetParent(boardTransform,false);
 		Bubble newBubble = newGameobject.GetComponent("Bubble") as Bubble;
 		newBubble.SetBubbleColor(id, special, false, subID, dataValue);
 		newBubble.UpdateEffectID (id);
@@ -168,7 +168,7 @@ public class BubbleBoard : IBubbleBoard {
 		GameplayController.DROP_DELAY_TIME = 0;
         root.isMoving = false;
         root.gameObject.tag ="bubble";
-        root.transform.SetParent(tmpTransform,true);
+        root.transform.SetParent(boardTransform,true);
 		Vector3 backVector = root.velocity / 10;
 		int positionY = (int)Math.Round(	root.transform.localPosition.y / (Bubble.BUBBLE_RADIUS + reduceY),MidpointRounding.ToEven) + mapData.mapSizeY;
 		int positionX = (int)Math.Round((root.transform.localPosition.x - (CheckLeftDisplacement(positionY) ? 0 : Bubble.BUBBLE_RADIUS / 2)) / Bubble.BUBBLE_RADIUS,MidpointRounding.ToEven);
@@ -198,7 +198,7 @@ public class BubbleBoard : IBubbleBoard {
 		}
 		if (y >= lengthY) {  
 			lengthY += 2;
-			Bubble[,] newBubbleList = new Bubble[ lengthY, 12];
+			Bubble[,] newBubbleList = new Bubble[ lengthY, _bubbleEachRow];
 			Array.Copy(_bubblesArray,newBubbleList,_bubblesArray.Length);
 			_bubblesArray = newBubbleList;
 		}
@@ -295,12 +295,12 @@ public class BubbleBoard : IBubbleBoard {
 		GameplayController.DROP_DELAY_TIME = 0;
         root.isMoving = false;
         root.gameObject.tag ="bubble";
-        root.transform.SetParent(tmpTransform,true);
+        root.transform.SetParent(boardTransform,true);
 
 		int yInverted = mapData.mapSizeY - y;
 		if (yInverted >= lengthY) {  
 			lengthY += 2;
-			Bubble[,] newBubbleList = new Bubble[ lengthY, 12];
+			Bubble[,] newBubbleList = new Bubble[ lengthY, _bubbleEachRow];
 			Array.Copy(_bubblesArray,newBubbleList,_bubblesArray.Length);
 			_bubblesArray = newBubbleList;
 		}
@@ -570,7 +570,7 @@ public class BubbleBoard : IBubbleBoard {
 		int result = -1;
 		if (_bubbleList.Count > 0) {
 			int time = 0;
-			while (result < 0 || result >= 4 || (count >= 2 && result == color1)) {
+			while (result < 0 || result >= 4 || (lastColorCount >= 2 && result == lastColor)) {
 				result = _bubbleList[UnityEngine.Random.Range(0, _bubbleList.Count)].ID;
 				time ++;
 				if (time >= 10) {
@@ -581,11 +581,11 @@ public class BubbleBoard : IBubbleBoard {
 				result = 0;
 			}
 		}
-		if (color1 != result) {
-			color1 = result;
-			count = 1;
+		if (lastColor != result) {
+			lastColor = result;
+			lastColorCount = 1;
 		} else {
-			count ++;
+			lastColorCount ++;
 		}
 		return result;
 	}
@@ -657,10 +657,10 @@ public class BubbleBoard : IBubbleBoard {
 	}
 
 	private void UpdateBoardedBubbles() {
-		lowestBubblePos = tmpTransform.position.y;
+		lowestBubblePos = boardTransform.position.y;
 		Bubble tmpBubble = null;
 		for (int y = lengthY -1; y >= 0; y--) {
-			for (int x = 0; x < 12; x++) {
+			for (int x = 0; x < _bubbleEachRow; x++) {
 				tmpBubble = _bubblesArray [y, x];
 				if (tmpBubble != null) {
 					lowestBubblePos = tmpBubble.transform.position.y;
@@ -681,7 +681,7 @@ public class BubbleBoard : IBubbleBoard {
 			if (bubble.transform.position.y < lowestBubblePos - Bubble.BUBBLE_RADIUS) {
 				continue;
 			}
-			if (bubble.transform.position.y > tmpTransform.position.y) {
+			if (bubble.transform.position.y > boardTransform.position.y) {
 				AddFlyingBubble (bubble, null);
 				return;
 			}
@@ -1026,11 +1026,11 @@ public class BubbleBoard : IBubbleBoard {
 		int foundX = x;
 		int foundY = mapData.mapSizeY - y;
 		
-		if (foundX < 0 || foundX >= 12 || foundY < 0 || foundY >= lengthY) {
+		if (foundX < 0 || foundX >= _bubbleEachRow || foundY < 0 || foundY >= lengthY) {
 			return;
 		}
 		
-		tmp = new Vector2((float)x, (float)y);
+		tmp = new Vector2(x, y);
 		if (lstPositionAround.Contains(tmp)) {
 			return;
 		} else {
@@ -1084,7 +1084,7 @@ public class BubbleBoard : IBubbleBoard {
 		for (int i = fromRow; i <= toRow; i++) {
 			int foundY = mapData.mapSizeY - i;
 			if (foundY >= 0 && foundY < lengthY) {
-				for (int j = 0; j < 12; j++) {
+				for (int j = 0; j < _bubbleEachRow; j++) {
 					Bubble tmpBubble = _bubblesArray [foundY, j];
 					if (tmpBubble != null && !container.Contains (tmpBubble) && CanRemovable (tmpBubble) && tmpBubble.effectID < 8) {
 						if (root.rootDelay != null) {
@@ -1158,7 +1158,7 @@ public class BubbleBoard : IBubbleBoard {
 		if (fromCol < 0) {
 			fromCol = 0;
 		}
-		if (toCol >= 12) {
+		if (toCol >= _bubbleEachRow) {
 			toCol = 11;
 		}
 		for (int i = fromCol; i <=toCol; i ++) {
@@ -1208,7 +1208,7 @@ public class BubbleBoard : IBubbleBoard {
 		}
 		root.isInSpecialList = true;
 		_nextProcessList.Add (root);
-		for (int i = 0; i < 12; i ++) {
+		for (int i = 0; i < _bubbleEachRow; i ++) {
 			for (int j = root._positionY - 3; j <= root._positionY + 3; j ++) {
 				if (mapData.mapSizeY - j >= 0 && mapData.mapSizeY - j < lengthY) {
 					Bubble foundBubble = _bubblesArray [mapData.mapSizeY - j, i];
@@ -1277,7 +1277,7 @@ public class BubbleBoard : IBubbleBoard {
 			} else {
 				dest = GameplayController.TopLimit;
 			}
-			float range = tmpTransform.position.y - dest;
+			float range = boardTransform.position.y - dest;
 			if (range != 0) {
 				if (needDelay) {
 					movingDelay += drop_time;
@@ -1289,16 +1289,16 @@ public class BubbleBoard : IBubbleBoard {
 				movingDelay = 0;
 				while (Mathf.Abs (range) > movingspeed) {
 					float speed = (range > 0) ? -movingspeed : movingspeed;
-					tmpTransform.position = new Vector3 (tmpTransform.position.x, tmpTransform.position.y + speed, tmpTransform.position.z);
-					range = tmpTransform.position.y - dest;
+					boardTransform.position = new Vector3 (boardTransform.position.x, boardTransform.position.y + speed, boardTransform.position.z);
+					range = boardTransform.position.y - dest;
 					yield return null;
 				} 
-				tmpTransform.position = new Vector3 (tmpTransform.position.x, dest, tmpTransform.position.z);
+				boardTransform.position = new Vector3 (boardTransform.position.x, dest, boardTransform.position.z);
 				UpdateBoardedBubbles ();
 			}
 		} else {
 			float range = d;
-			float dest = tmpTransform.position.y - range;
+			float dest = boardTransform.position.y - range;
 			float movingBackTime = Mathf.Abs(d)/movingspeed*Time.deltaTime;
 			if (!isMovingBack) {
 				GameplayController.WAIT_TO_KILL = true;
@@ -1310,14 +1310,14 @@ public class BubbleBoard : IBubbleBoard {
 			yield return new WaitForSeconds(timeDelay);
 			while (Mathf.Abs (range) > movingspeed) {
 				float speed = (range > 0)? -movingspeed : movingspeed;
-				tmpTransform.position = new Vector3 (tmpTransform.position.x, tmpTransform.position.y + speed, tmpTransform.position.z);
-				range = tmpTransform.position.y - dest;
+				boardTransform.position = new Vector3 (boardTransform.position.x, boardTransform.position.y + speed, boardTransform.position.z);
+				range = boardTransform.position.y - dest;
 				yield return null;
 			}
 			if (!isMovingBack) {
 				GameplayController.WAIT_TO_KILL = false;
 			}
-			tmpTransform.position = new Vector3 (tmpTransform.position.x, dest, tmpTransform.position.z);
+			boardTransform.position = new Vector3 (boardTransform.position.x, dest, boardTransform.position.z);
 			needMovingBack = (!isMovingBack)? true : false;
 			if (!needMovingBack ) {
 				distance = 0;
