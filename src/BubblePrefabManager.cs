@@ -151,7 +151,7 @@ public class BubblePrefabManager : MonoBehaviour
     /// to a random normal bubble. The result is null only when the field for a listed id is
     /// unassigned.
     /// </summary>
-    GameObject GetBubbleWithID(int id, ref int arg1)
+    GameObject GetBubbleWithID(int id, ref int newColorID)
     {
         GameObject prefab = null;
 
@@ -165,8 +165,8 @@ public class BubblePrefabManager : MonoBehaviour
             {
                 // For ids 0 to 4, id % 5 equals id, so NormalBubblePrefabs needs 5 entries. An
                 // empty slot falls back to slot 0.
-                int ss = id % 5;
-                prefab =   NormalBubblePrefabs[ss];
+                int colorIndex = id % 5;
+                prefab =   NormalBubblePrefabs[colorIndex];
                 if (prefab == null)
                 {
                     prefab = NormalBubblePrefabs[0];
@@ -333,8 +333,8 @@ public class BubblePrefabManager : MonoBehaviour
             case 52:
             case 53:
             case 54:
-                // Range(0, 4) gives 0 to 3, so slot 4 is never picked here, and arg1 keeps the
-                // value the caller passed in.
+                // Range(0, 4) gives 0 to 3, so slot 4 is never picked here, and newColorID keeps
+                // the value the caller passed in.
                 prefab =   NormalBubblePrefabs[UnityEngine.Random.Range(0, 4)];
                 break;
             case 100:
@@ -354,11 +354,11 @@ public class BubblePrefabManager : MonoBehaviour
                 break;
             default:
             {
-                // Writes the picked colour index back to the caller. For example, ss = 2 leaves
-                // arg1 = 2 and the prefab is NormalBubblePrefabs[2].
-                int ss = UnityEngine.Random.Range(0, 4);
-                prefab = NormalBubblePrefabs[ss];
-                arg1 = ss;
+                // Writes the picked colour index back to the caller. For example, colorIndex = 2
+                // leaves newColorID = 2 and the prefab is NormalBubblePrefabs[2].
+                int colorIndex = UnityEngine.Random.Range(0, 4);
+                prefab = NormalBubblePrefabs[colorIndex];
+                newColorID = colorIndex;
                 break;
             }
         }
@@ -366,21 +366,20 @@ public class BubblePrefabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns null when no instance is registered. arg1 changes only for ids that reach the
+    /// Returns null when no instance is registered. newColorID changes only for ids that reach the
     /// default case.
     /// </summary>
-    public static GameObject GetPrefab(int id, ref int arg1)
+    public static GameObject GetPrefab(int id, ref int newColorID)
     {
         if (_instance != null) {
-            return _instance.GetBubbleWithID(id, ref arg1);
+            return _instance.GetBubbleWithID(id, ref newColorID);
         }
         return null;
     }
 
     string GetBubbleNameWithID(int id, int arg)
     {
-        string text = NormalBubblePrefabs[0].name;
-        return text;
+        return NormalBubblePrefabs[0].name;
     }
 
     public static string GetPrefabName(int id, int arg1)
@@ -392,20 +391,21 @@ public class BubblePrefabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// var must be the exact, case-sensitive name of a public instance field. Type.GetField returns
-    /// null for any other name, and the GetValue call on that null throws NullReferenceException.
+    /// fieldName must be the exact, case-sensitive name of a public instance field. Type.GetField
+    /// returns null for any other name, and the GetValue call on that null throws
+    /// NullReferenceException.
     /// </summary>
-    public static string GetTutorialText(string var) {
+    public static string GetTutorialText(string fieldName) {
         if (_instance != null) {
-            return _instance.GetTutorialDesc(var);
+            return _instance.GetTutorialDesc(fieldName);
         }
         return null;
     }
 
     // 取值
-    string GetTutorialDesc(string var) {
+    string GetTutorialDesc(string fieldName) {
         // The as cast yields null for a public field that is not a string, such as colorWarp.
-        var desc = GetType().GetField(var).GetValue(this) as string;
+        var desc = GetType().GetField(fieldName).GetValue(this) as string;
         return desc;
     }
 }
