@@ -56,7 +56,7 @@ public class CartController : MonoBehaviour
 				AdColonyController.control.CoinText = coinNumbers;
 
 				//Init Coin
-				int coin = PlayerPrefs.GetInt ("coin", 0);
+				int coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
 				SetcoinNumber (coin);
 
 				//Init Item Prices
@@ -217,8 +217,8 @@ public class CartController : MonoBehaviour
 
 		public void AddCoin (int coin)
 		{
-				int _coin = PlayerPrefs.GetInt ("coin", 0);
-				PlayerPrefs.SetInt ("coin", _coin + coin);
+				int _coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
+				PlayerPrefs.SetInt (CoinManager.KEY_COIN, _coin + coin);
 				SetcoinNumber (_coin);
 				if (incCoins != null)
 						StopCoroutine (incCoins);
@@ -227,9 +227,9 @@ public class CartController : MonoBehaviour
 
 		public void MinusCoin (int coin)
 		{
-				int _coin = PlayerPrefs.GetInt ("coin", 0);
+				int _coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
 				_coin -= coin;
-				PlayerPrefs.SetInt ("coin", _coin);
+				PlayerPrefs.SetInt (CoinManager.KEY_COIN, _coin);
 				SetcoinNumber (_coin);
 		}
 
@@ -243,7 +243,7 @@ public class CartController : MonoBehaviour
 
 		private IEnumerator IEClosePopup ()
 		{
-				StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (0.5f);
 				gameObject.SetActive (false);
 				CoinManager.action.gameState = Configurations.State.PLAYING;
@@ -305,78 +305,78 @@ public class CartController : MonoBehaviour
 		{
 				switch (item) {
 				case Configurations.BoosterItem.SUPERSWAP:
-						if (BuyChecker (10, CoinManager.KEYITEM [(int)Configurations.BoosterItem.SUPERSWAP])) {
+						if (BuyChecker (CoinManager.COST_SUPERSWAP, CoinManager.KEYITEM [(int)Configurations.BoosterItem.SUPERSWAP])) {
 								PlayerPrefs.SetInt (CoinManager.KEYITEM [(int)Configurations.BoosterItem.SUPERSWAP], superSwapCount); 
 								if (booster != null) {
 										booster.UpdateBoosterItem (booster.superSwap, superSwapCount);
 										booster._superSwapCount = superSwapCount; 
 								}
-								PelneVia.pelneVia.SendEvent ("Buy Item SUPER_SWAP", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item SUPER_SWAP", CoinManager.SHOP_CATELORY);
 						}
 
 						break;
 				case Configurations.BoosterItem.RAINBOW:
-						if (BuyChecker (20, CoinManager.KEYITEM [(int)Configurations.BoosterItem.RAINBOW])) {
+						if (BuyChecker (CoinManager.COST_RAINBOW, CoinManager.KEYITEM [(int)Configurations.BoosterItem.RAINBOW])) {
 								if (booster != null) {
 										booster.UpdateBoosterItem (booster.rainBow, rainbowCount);
 										booster._rainbowCount = rainbowCount;
 								}
-								PelneVia.pelneVia.SendEvent ("Buy Item RAINBOW", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item RAINBOW", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem.DRAGONEGG:
-						if (BuyChecker (120, CoinManager.KEYITEM [(int)Configurations.BoosterItem.DRAGONEGG])) {
+						if (BuyChecker (CoinManager.COST_DRAGONEGG, CoinManager.KEYITEM [(int)Configurations.BoosterItem.DRAGONEGG])) {
 								if (booster != null) {
 										booster.UpdateBoosterItem (booster.dragonBubble, dragonEggCount);
 										booster._dragonEggCount = dragonEggCount;
 								}
-								PelneVia.pelneVia.SendEvent ("Buy Item EAGLE_EGG", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item EAGLE_EGG", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem.SUPERAIM:
-						if (BuyChecker (25, CoinManager.KEYITEM [(int)Configurations.BoosterItem.SUPERAIM])) {
+						if (BuyChecker (CoinManager.COST_SUPERAIM, CoinManager.KEYITEM [(int)Configurations.BoosterItem.SUPERAIM])) {
 								if (booster != null) {
 										booster.UpdateBoosterItem (booster.superAim, superAimCount);
 										booster._superAimCount = superAimCount;
 								}
-								PelneVia.pelneVia.SendEvent ("Buy Item SUPER_AIM", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item SUPER_AIM", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem._10EXTRA:
-						if (BuyChecker (40, CoinManager.KEYITEM [4])) {
+						if (BuyChecker (CoinManager.COST_10EXTRA, CoinManager.KEYITEM [4])) {
 								GameplayController.AddExtraShoot (10);
 								StartCoroutine (OpenConfirmPopup ());
-								PelneVia.pelneVia.SendEvent ("Buy Item 10 EXTRA BUBBLES", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item 10 EXTRA BUBBLES", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem.LANDTERNFILL_BLUE:
-						if (BuyChecker (15, CoinManager.KEYITEM [4])) {
+						if (BuyChecker (CoinManager.COST_BLUE_LANTERN, CoinManager.KEYITEM [4])) {
 							
 								StartCoroutine (GameplayController.Instance.UpdateBottleStatus (0, true));
 								CloseBuyBoosterPopup ();
-								PelneVia.pelneVia.SendEvent ("Buy Item BLUE_LANTERN_FILL", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item BLUE_LANTERN_FILL", CoinManager.SHOP_CATELORY);
 						}
 
 						break;
 				case Configurations.BoosterItem.LANDTERNFILL_RED:
-						if (BuyChecker (15, CoinManager.KEYITEM [4])) {		
+						if (BuyChecker (CoinManager.COST_RED_LANTERN, CoinManager.KEYITEM [4])) {		
 								StartCoroutine (GameplayController.Instance.UpdateBottleStatus (1, true));
 								CloseBuyBoosterPopup ();
-								PelneVia.pelneVia.SendEvent ("Buy Item RED_LANTERN_FILL", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item RED_LANTERN_FILL", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem.LANDTERNFILL_YELLOW:
-						if (BuyChecker (15, CoinManager.KEYITEM [4])) {			
+						if (BuyChecker (CoinManager.COST_YELLOW_LANTERN, CoinManager.KEYITEM [4])) {			
 								StartCoroutine (GameplayController.Instance.UpdateBottleStatus (2, true));
 								CloseBuyBoosterPopup ();
-								PelneVia.pelneVia.SendEvent ("Buy Item YELLOW_LANTERN_FILL", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item YELLOW_LANTERN_FILL", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				case Configurations.BoosterItem.LANDTERNFILL_GREEN:
-						if (BuyChecker (15, CoinManager.KEYITEM [4])) {
+						if (BuyChecker (CoinManager.COST_GREEN_LANTERN, CoinManager.KEYITEM [4])) {
 								StartCoroutine (GameplayController.Instance.UpdateBottleStatus (3, true));
 								CloseBuyBoosterPopup ();
-								PelneVia.pelneVia.SendEvent ("Buy Item GREEN_LANTERN_FILL", "Shop");
+								PelneVia.pelneVia.SendEvent ("Buy Item GREEN_LANTERN_FILL", CoinManager.SHOP_CATELORY);
 						}
 						break;
 				}
@@ -384,7 +384,7 @@ public class CartController : MonoBehaviour
 
 		bool BuyChecker (int itemCost, string keyItem)
 		{
-				int _coin = PlayerPrefs.GetInt ("coin", 0);
+				int _coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
 
 				if (_coin < itemCost) {
 						SetcoinNumber (_coin);
@@ -392,7 +392,7 @@ public class CartController : MonoBehaviour
 						return false;
 				} else {
 						_coin -= itemCost;
-						PlayerPrefs.SetInt ("coin", _coin);
+						PlayerPrefs.SetInt (CoinManager.KEY_COIN, _coin);
 						SetcoinNumber (_coin);
 						if (keyItem != "none") {
 								int totalItem = PlayerPrefs.GetInt (keyItem, 0);
@@ -422,7 +422,7 @@ public class CartController : MonoBehaviour
 		IEnumerator IEWarning ()
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
-				StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				StorePopup.SetActive (false);
 				NotEnoughPopup.SetActive (true);
@@ -435,10 +435,10 @@ public class CartController : MonoBehaviour
 				HomeScene.home.state = Configurations.State.DELAY;
 				if (StorePopup.activeSelf) {
 						IndexPopup = 3;
-						StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+						StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				} else {
 						IndexPopup = 2;
-						levelSelectController.ConfirmPlayPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+						levelSelectController.ConfirmPlayPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				}
 
 				yield return new WaitForSeconds (1);
@@ -463,13 +463,13 @@ public class CartController : MonoBehaviour
 		
 				if (StorePopup.activeSelf) {
 						IndexPopup = 0;
-						StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+						StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				} else if (_10ExtraPopup.activeSelf) {
 						IndexPopup = 1;
-						_10ExtraPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+						_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				} else if (BuyBoosterPopup.activeSelf) {
 						IndexPopup = 10;
-						BuyBoosterPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+						BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				}
 				
 				yield return new WaitForSeconds (1);
@@ -502,7 +502,7 @@ public class CartController : MonoBehaviour
 		IEnumerator IECloseWarning ()
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
-				NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				NotEnoughPopup.SetActive (false);
 				StorePopup.SetActive (true);
@@ -513,7 +513,7 @@ public class CartController : MonoBehaviour
 		IEnumerator IELevelSelectCloseWarning ()
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
-				NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				NotEnoughPopup.SetActive (false);
 			
@@ -533,7 +533,7 @@ public class CartController : MonoBehaviour
 		IEnumerator IEPlayCloseWarning ()
 		{
 				CoinManager.action.gameState = Configurations.State.DELAY;
-				NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				NotEnoughPopup.SetActive (false);
 				
@@ -568,13 +568,13 @@ public class CartController : MonoBehaviour
 
 				if (popupindex < 3) {
 						if (popupindex == 1) {
-								NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+								NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 						} else if (popupindex == 2) {
 								if (StorePopup.activeSelf) {
-										StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+										StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 								}
 								if (NotEnoughPopup.activeSelf) {
-										NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+										NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 								}
 						}
 						yield return new WaitForSeconds (1);
@@ -605,9 +605,9 @@ public class CartController : MonoBehaviour
 				if (popupindex < 3) {
 
 						if (popupindex == 1) {
-								NotEnoughPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+								NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 						} else if (popupindex == 2) {
-								StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+								StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 						}
 						yield return new WaitForSeconds (1);
 				}
@@ -636,7 +636,7 @@ public class CartController : MonoBehaviour
 		IEnumerator Home_CloseFreeCoinPopup ()
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
-				GetFreeCoinPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				GetFreeCoinPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 
 				if (popupidx < 3) {
@@ -654,7 +654,7 @@ public class CartController : MonoBehaviour
 		IEnumerator Play_CloseFreeCoinPopup ()
 		{
 				CoinManager.action.gameState = Configurations.State.DELAY;
-				GetFreeCoinPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				GetFreeCoinPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				GetFreeCoinPopup.SetActive (false);
 	
@@ -710,7 +710,7 @@ public class CartController : MonoBehaviour
 								category = "Game Play Rating";	
 						}
 
-						PelneVia.pelneVia.SendEvent (category, "Rating");
+						PelneVia.pelneVia.SendEvent (category, CoinManager.RATING_CATELORY);
 				}
 		}
 
@@ -746,7 +746,7 @@ public class CartController : MonoBehaviour
 
 		public void CloseStorePopup ()
 		{
-				StorePopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				waitToDo (1, IECloseShop ());
 		}
 
@@ -786,11 +786,11 @@ public class CartController : MonoBehaviour
 
 		public void waitToDo (float delayTime, IEnumerator nextstep)
 		{
-				StopCoroutine ("waitToDo2");
-				StartCoroutine (waitToDo2 (delayTime, nextstep));
+				StopCoroutine ("IEWaitToDo");
+				StartCoroutine (IEWaitToDo (delayTime, nextstep));
 		}
 
-		IEnumerator waitToDo2 (float delayTime, IEnumerator nextstep)
+		IEnumerator IEWaitToDo (float delayTime, IEnumerator nextstep)
 		{
 				yield return new WaitForSeconds (delayTime);
 				StartCoroutine (nextstep);
@@ -813,7 +813,7 @@ public class CartController : MonoBehaviour
 
 		public IEnumerator Play_CloseAddExtraBubble ()
 		{
-				_10ExtraPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				_10ExtraPopup.SetActive (false);
 				gameObject.SetActive (false);
@@ -822,11 +822,11 @@ public class CartController : MonoBehaviour
 		IEnumerator OpenConfirmPopup ()
 		{
 				
-				_10ExtraPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				_10ExtraPopup.SetActive (false);
 				ConfirmPopup.SetActive (true);
-				ConfirmPopup.GetComponent<Animator> ().Play ("OpenCoinPopup");
+				ConfirmPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
 				yield return new WaitForSeconds (1);
 		}
 
@@ -839,7 +839,7 @@ public class CartController : MonoBehaviour
 		IEnumerator Play_CloseConfirmPopup ()
 		{
 			
-				ConfirmPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				ConfirmPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				ConfirmPopup.SetActive (false);
 				gameObject.SetActive (false);
@@ -847,15 +847,15 @@ public class CartController : MonoBehaviour
 
 		public void ShowAddExtraBubblePopup ()
 		{
-				int rst = GameManager.currentInstance.targetPanda - GameManager.currentInstance.result;
+				int petsToSave = GameManager.currentInstance.targetPanda - GameManager.currentInstance.result;
 				string grammarFirst = string.Empty;
 				string grammarSecond = string.Empty;
 
-				if (rst <= 1) {
-						grammarFirst = rst + " pet";
+				if (petsToSave <= 1) {
+						grammarFirst = petsToSave + " pet";
 						grammarSecond = "it";
 				} else {
-						grammarFirst = rst + " pets";
+						grammarFirst = petsToSave + " pets";
 						grammarSecond = "them";
 				}
 
@@ -863,14 +863,14 @@ public class CartController : MonoBehaviour
 				StorePopup.SetActive (false);
 				_10ExtraPopup.SetActive (true);	
 				_10ExtraPopup.transform.GetChild (6).GetComponent<Text> ().text = "The only " + grammarFirst + " to save\r\nGet 10 bubbles to save " + grammarSecond;
-				txtPrice10Extra.text = "Buy " + 40;
+				txtPrice10Extra.text = "Buy " + CoinManager.COST_10EXTRA;
 
 				StartCoroutine (Play_OpenAddExtraBubblePopup ());
 		}
 
 		IEnumerator Play_OpenAddExtraBubblePopup ()
 		{
-				_10ExtraPopup.GetComponent<Animator> ().Play ("OpenCoinPopup");
+				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
 				yield return new WaitForSeconds (1);
 		}
 
@@ -879,14 +879,14 @@ public class CartController : MonoBehaviour
 		{
                 if (TutorialController.instance.isWaitingCoin)
                 {
-                    var coin = PlayerPrefs.GetInt("coin", 0);
-                    var _promotion = PlayerPrefs.GetInt("Promotion", 0);
+                    var coin = PlayerPrefs.GetInt(CoinManager.KEY_COIN, 0);
+                    var _promotion = PlayerPrefs.GetInt(CoinManager.PROMOTION_LANTERN, 0);
                     if (_promotion == 0)
                     {
                         coin += _price;
                         _promotion = 1;
-                        PlayerPrefs.SetInt("Promotion", _promotion);
-                        PlayerPrefs.SetInt("coin", coin);
+                        PlayerPrefs.SetInt(CoinManager.PROMOTION_LANTERN, _promotion);
+                        PlayerPrefs.SetInt(CoinManager.KEY_COIN, coin);
                     }
                 }
 
@@ -909,7 +909,7 @@ public class CartController : MonoBehaviour
 						gameObject.transform.position = new Vector3 (gameObject.transform.position.x, Camera.main.transform.position.y, gameObject.transform.position.z);
 				}
 
-				BuyBoosterPopup.GetComponent<Animator> ().Play ("OpenCoinPopup");
+				BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
 				yield return new WaitForSeconds (1);
 		}
 
@@ -920,7 +920,7 @@ public class CartController : MonoBehaviour
 
 		IEnumerator Play_CloseBuyBoosterPopup ()
 		{			
-				BuyBoosterPopup.GetComponent<Animator> ().Play ("HideCoinPopup");
+				BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				yield return new WaitForSeconds (1);
 				BuyBoosterPopup.SetActive (false);
 				gameObject.SetActive (false);

@@ -83,6 +83,6 @@ public class InstallAppItem : MonoBehaviour
         GetButton.interactable = false;
 
         PelneVia.pelneVia.VideoAds.AddCoin(iteminfo.coin);
-        PelneVia.pelneVia.SendEvent("Get Free coin - tên app " + iteminfo.name, "get-free-coin-event");
+        PelneVia.pelneVia.SendEvent("Get Free coin - tên app " + iteminfo.name, CoinManager.GETFREECOIN_CATELORY);
     }
 }

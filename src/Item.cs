@@ -17,7 +17,7 @@ public class Item : MonoBehaviour {
 	public GameObject Star;
 
 	private Sprite sprite;
-	private Texture2D text2d;
+	private Texture2D texture;
 	WWW www;
 
 	/// <summary>
@@ -71,11 +71,11 @@ public class Item : MonoBehaviour {
 		if (www.error == null)
 		{
 
-			text2d = new Texture2D(1, 1, TextureFormat.ATC_RGB4, false);
-			text2d.LoadImage(www.bytes);
+			texture = new Texture2D(1, 1, TextureFormat.ATC_RGB4, false);
+			texture.LoadImage(www.bytes);
 			yield return new WaitForSeconds (0.5f);
 
-			sprite = Sprite.Create (text2d, new Rect (0, 0, text2d.width, text2d.height), new Vector2 (0.5f, 0.5f));
+			sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 			sprite.name = item.title;
 			
 			image.sprite = sprite;
@@ -86,8 +86,7 @@ public class Item : MonoBehaviour {
 
 	string getLimit(string input, int limit){
 		if (input.Length >= limit) {
-			var chr = limit;
-			return input.Substring (0, chr) + "...";
+			return input.Substring (0, limit) + "...";
 		} else {
 			return input;
 		}
@@ -96,13 +95,13 @@ public class Item : MonoBehaviour {
 	public void DestroyItem()
 	{
 		Destroy (sprite);
-		Destroy (text2d);
+		Destroy (texture);
 		Destroy (gameObject);
 	}
 
 	public void ItemClick()
 	{
 		Application.OpenURL (item.appUrl);
-		PelneVia.pelneVia.SendEvent ("More App Click","More App");
+		PelneVia.pelneVia.SendEvent ("More App Click",CoinManager.MORE_APP_CATELORY);
 	}
 }

@@ -149,8 +149,8 @@ public class PelneVia : MonoBehaviour {
 
 					dataInfo.twiter_share.twitterImage = new Texture2D (1, 1, TextureFormat.RGB24, false);
 
-					var title = urls [UnityEngine.Random.Range (0, urls.Length)];
-					StartCoroutine (IELoadImageAndAddToList (title, dataInfo.twiter_share.twitterImage));
+					var url = urls [UnityEngine.Random.Range (0, urls.Length)];
+					StartCoroutine (IELoadImageAndAddToList (url, dataInfo.twiter_share.twitterImage));
 				}
 				PlayerPrefs.SetString ("timereward",dataInfo.daily_reward.time);
 			} else {
@@ -362,7 +362,7 @@ public class PelneVia : MonoBehaviour {
 	}
 	#endregion
 
-	public void SendEvent(string label, string category = "Social"){
+	public void SendEvent(string label, string category = CoinManager.SOCIAL_CATELORY){
 		try {
 			GA.LogEvent (new EventHitBuilder ()
 				.SetEventAction ("Click")

@@ -51,7 +51,7 @@ public class SocialController{
 	private void OnFBPostComplete(FBResult result) {
 		if(result.Error == null) {
 			if(!string.IsNullOrEmpty(result.Text)) {
-				PelneVia.pelneVia.SendEvent("Share Facebook Ok", "Social");
+				PelneVia.pelneVia.SendEvent("Share Facebook Ok", CoinManager.SOCIAL_CATELORY);
 			}
 		}
 	}

@@ -30,27 +30,27 @@ public class VungleController : MonoBehaviour {
 
 	public void adStarted(){
 		string txtSend = string.Empty;
-		// Build index 2 is taken as the level scene when labelling analytics events.
-		if (Application.loadedLevel != 2) {
+		// The level select scene is told apart when labelling analytics events.
+		if (Application.loadedLevel != (int)Configurations.Scene.LevelSelect) {
 			txtSend = "Free Coins View Video Vungle";
 		} else {
 			txtSend = "Level View Video Vungle";
 		}
 		AudioClipManager.instance.PauseMusic ();
 
-		PelneVia.pelneVia.SendEvent (txtSend, "View Video");
+		PelneVia.pelneVia.SendEvent (txtSend, CoinManager.VIEWVIDEO_CATELORY);
 	}
 	
 	public void adFinished(){
 		string txtSend = string.Empty;
-		if (Application.loadedLevel != 2) {
+		if (Application.loadedLevel != (int)Configurations.Scene.LevelSelect) {
 			txtSend = "Free Coins View Video Vungle OK";
 		} else {
 			txtSend = "Level View Video Vungle OK";
 		}
 		AudioClipManager.instance.PlayMusic ();
 		AddCoin(PelneVia.pelneVia.rewardInfo.video_reward.coin);
-		PelneVia.pelneVia.SendEvent (txtSend, "View Video");
+		PelneVia.pelneVia.SendEvent (txtSend, CoinManager.VIEWVIDEO_CATELORY);
 	}
 
 	public void videoViewed(double timeWatched, double totalDuration){
@@ -63,8 +63,8 @@ public class VungleController : MonoBehaviour {
 	{
 		// The saved total updates at once while the labels count up from the old value. With 100
 		// saved and a reward of 5, labels show 100, then 101 to 105 in 0.1 s steps after 0.5 s.
-		int Coin = PlayerPrefs.GetInt ("coin", 0);
-		PlayerPrefs.SetInt ("coin", Coin + coin);
+		int Coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
+		PlayerPrefs.SetInt (CoinManager.KEY_COIN, Coin + coin);
 
 		foreach (UnityEngine.UI.Text COIN_TEXT in CoinText) {
 			COIN_TEXT.text = Coin.ToString ();
@@ -77,9 +77,9 @@ public class VungleController : MonoBehaviour {
 
 	public void MinusCoin(int coin)
 	{
-		int Coin = PlayerPrefs.GetInt ("coin", 0);
+		int Coin = PlayerPrefs.GetInt (CoinManager.KEY_COIN, 0);
 		Coin -= coin;
-		PlayerPrefs.SetInt ("coin", Coin);
+		PlayerPrefs.SetInt (CoinManager.KEY_COIN, Coin);
 	}
 
 	IEnumerator IEIncCoins(int coins, int start) {
