@@ -3,12 +3,12 @@ using UnityEngine;
 public class DisableAnimator : MonoBehaviour
 {
     Animator animator;
-    Animation animationA;
+    Animation legacyAnimation;
     
     void Awake()
     {
         animator = GetComponent<Animator>();
-        animationA = gameObject.animation;
+        legacyAnimation = gameObject.animation;
     }
     
     public void disableAnimator()
@@ -21,7 +21,7 @@ public class DisableAnimator : MonoBehaviour
         
         if (animation != null)
         {
-            animationA.enabled = false;
+            legacyAnimation.enabled = false;
         }
     }
     

@@ -4,7 +4,7 @@ public class GameplayScaler : MonoBehaviour
 {
 
     // Transform's pointer
-    private Transform m_tranform;
+    private Transform m_transform;
     private static float BASE_WIDTH = 480f;
     private static float BASE_HEIGHT = 800f;
     private float baseRatio;
@@ -18,7 +18,7 @@ public class GameplayScaler : MonoBehaviour
     void Awake()
     {
         
-        m_tranform = transform;
+        m_transform = transform;
         setScale();
 
         
@@ -46,15 +46,15 @@ public class GameplayScaler : MonoBehaviour
                 // Only this policy publishes scaleRate.
                 GameplayController.scaleRate = percentScale;
                 // Multiplies the current scale, so this must run once per object.
-                m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
+                m_transform.localScale = new Vector3(m_transform.localScale.x * percentScale, m_transform.localScale.y * percentScale, m_transform.localScale.z);
                 break;
             case ScalePolicy.HEIGHT_ONLY:
-                percentScale = (float)Screen.height / (BASE_HEIGHT / BASE_WIDTH * Screen.width);
-                m_tranform.localScale = new Vector3(m_tranform.localScale.x, m_tranform.localScale.y * percentScale, m_tranform.localScale.z);
+                percentScale = Screen.height / (BASE_HEIGHT / BASE_WIDTH * Screen.width);
+                m_transform.localScale = new Vector3(m_transform.localScale.x, m_transform.localScale.y * percentScale, m_transform.localScale.z);
                 break;
             case ScalePolicy.WIDTH_ONLY:
-                percentScale = (float)Screen.width / baseRatio;
-                m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y, m_tranform.localScale.z);
+                percentScale = Screen.width / baseRatio;
+                m_transform.localScale = new Vector3(m_transform.localScale.x * percentScale, m_transform.localScale.y, m_transform.localScale.z);
                 break;
         }
     }

@@ -122,18 +122,18 @@ public class MapData
         bubbleData = new List<int[]>();
         foreach (XElement xTile in xTiles.Elements("Bubble"))
         {
-            int t = int.Parse((string)xTile.Attribute("typeID"));
-            int n = int.Parse((string)xTile.Attribute("normalBubbleSubType"));
-            int g = int.Parse((string)xTile.Attribute("grid_x"));
-            int h = int.Parse((string)xTile.Attribute("grid_y"));
-            int d = int.Parse((string)xTile.Attribute("dataValue"));
+            int typeID = int.Parse((string)xTile.Attribute("typeID"));
+            int subType = int.Parse((string)xTile.Attribute("normalBubbleSubType"));
+            int gridX = int.Parse((string)xTile.Attribute("grid_x"));
+            int gridY = int.Parse((string)xTile.Attribute("grid_y"));
+            int dataValue = int.Parse((string)xTile.Attribute("dataValue"));
             // target counts the bubbles whose subtype is 51.
-            if (n == 51) target++;
+            if (subType == 51) target++;
             // mapSizeY only rises, to the largest grid_y seen.
-            if (h > mapSizeY) { mapSizeY = h; }
+            if (gridY > mapSizeY) { mapSizeY = gridY; }
             // Each entry is {grid_x, grid_y, typeID, subtype, dataValue}; readers index by this
             // order.
-            bubbleData.Add(new[] { g, h, t, n, d });
+            bubbleData.Add(new[] { gridX, gridY, typeID, subType, dataValue });
         }
 
 

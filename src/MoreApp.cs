@@ -10,7 +10,7 @@ public class MoreApp : MonoBehaviour {
 
 	public GameObject Container;
 
-	private GameObject tmp;
+	private GameObject item;
 
 	private RectTransform mrect;
 	private float dtsize;
@@ -62,44 +62,44 @@ public class MoreApp : MonoBehaviour {
 		}
 	}
 
-	private void InsItemHorizontal(int index, int d, GameObject prefab, bool b, int hs){
-		tmp = (GameObject)Instantiate (prefab);
-		mrect = tmp.GetComponent<RectTransform> ();
+	private void InsItemHorizontal(int index, int pairIndex, GameObject prefab, bool setItem, int side){
+		item = (GameObject)Instantiate (prefab);
+		mrect = item.GetComponent<RectTransform> ();
 
 		mrect.SetParent (Container.transform, false);
 
-		mrect.anchoredPosition = new Vector2 (d * 295, hs * mrect.anchoredPosition.y);
+		mrect.anchoredPosition = new Vector2 (pairIndex * 295, side * mrect.anchoredPosition.y);
 
-		if (hs < 0) {
+		if (side < 0) {
 			mrect.offsetMax = new Vector2 (mrect.offsetMax.x, -20);
 			mrect.offsetMin = new Vector2 (mrect.offsetMin.x, 10);
 		}
 
-		if (b) {
-			tmp.GetComponent<Item> ().SetItem (PelneVia.pelneVia.MoreApp [index]);
+		if (setItem) {
+			item.GetComponent<Item> ().SetItem (PelneVia.pelneVia.MoreApp [index]);
 		}
 
-		MoreAppItem.Add (tmp);
+		MoreAppItem.Add (item);
 	}
 
-	private void InsItemVerticle(int index, int d, GameObject prefab, bool b, int hs){
-		tmp = (GameObject)Instantiate (prefab);
-		mrect = tmp.GetComponent<RectTransform> ();
+	private void InsItemVerticle(int index, int pairIndex, GameObject prefab, bool setItem, int side){
+		item = (GameObject)Instantiate (prefab);
+		mrect = item.GetComponent<RectTransform> ();
 
 		mrect.SetParent (Container.transform, false);
 
-		mrect.anchoredPosition = new Vector2 (hs * mrect.anchoredPosition.x, -d*295);
+		mrect.anchoredPosition = new Vector2 (side * mrect.anchoredPosition.x, -pairIndex*295);
 
-		if (hs < 0) {
+		if (side < 0) {
 			mrect.offsetMax = new Vector2 (-20, mrect.offsetMax.y);
 			mrect.offsetMin = new Vector2 (10, mrect.offsetMin.y);
 		}
 
-		if (b) {
-			tmp.GetComponent<Item> ().SetItem (PelneVia.pelneVia.MoreApp [index]);
+		if (setItem) {
+			item.GetComponent<Item> ().SetItem (PelneVia.pelneVia.MoreApp [index]);
 		}
 
-		MoreAppItem.Add (tmp);
+		MoreAppItem.Add (item);
 	}
 
 	public void HideMoreApp(){

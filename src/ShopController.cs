@@ -143,9 +143,9 @@ public class ShopController : MonoBehaviour {
         // Parented without keeping its world position, then placed at the given world point.
         coin.transform.SetParent(CoinDestinationPoint.transform, false);
         coin.transform.position = targetPosition;
-        CoinCloneController ccc = coin.GetComponent<CoinCloneController>();
-        ccc.targetPosition = CoinDestinationPoint.transform;
-        ccc.StartMoving();
+        CoinCloneController coinClone = coin.GetComponent<CoinCloneController>();
+        coinClone.targetPosition = CoinDestinationPoint.transform;
+        coinClone.StartMoving();
     }
 
     void Update()

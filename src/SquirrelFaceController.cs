@@ -30,7 +30,7 @@ public class SquirrelFaceController : MonoBehaviour {
         StartCoroutine(tweenToLocal(destination, duration, manipulate, nextAction));
     }
 
-    IEnumerator tweenToLocal(Vector3 destination, float speed, Vector3 manipulate = new Vector3(), System.Collections.IEnumerator nextAction = null)
+    IEnumerator tweenToLocal(Vector3 destination, float duration, Vector3 manipulate = new Vector3(), System.Collections.IEnumerator nextAction = null)
     {
         float timeThrough = 0f;
 
@@ -39,7 +39,7 @@ public class SquirrelFaceController : MonoBehaviour {
         while (Vector3.Distance(transform.localPosition, destination) >= 0.1f)
         {
             timeThrough += Time.deltaTime;
-            Vector3 target = Vector3.Lerp(initialPosition, destination, timeThrough / speed);
+            Vector3 target = Vector3.Lerp(initialPosition, destination, timeThrough / duration);
             transform.localPosition = target;
 
             yield return null;
