@@ -423,10 +423,10 @@ public class CartController : MonoBehaviour
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
 				StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				StorePopup.SetActive (false);
 				NotEnoughPopup.SetActive (true);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				HomeScene.home.state = Configurations.State.WARNING;
 		}
 
@@ -441,7 +441,7 @@ public class CartController : MonoBehaviour
 						levelSelectController.ConfirmPlayPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				}
 
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 
 				if (StorePopup.activeSelf) {
 						StorePopup.SetActive (false);
@@ -452,7 +452,7 @@ public class CartController : MonoBehaviour
 				}
 		
 				NotEnoughPopup.SetActive (true);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				HomeScene.home.state = Configurations.State.WARNING;
 		}
 
@@ -472,7 +472,7 @@ public class CartController : MonoBehaviour
 						BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 				}
 				
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				
 				if (StorePopup.activeSelf) {
 						StorePopup.SetActive (false);
@@ -484,7 +484,7 @@ public class CartController : MonoBehaviour
 				
 				NotEnoughPopup.SetActive (true);
 				
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				CoinManager.action.gameState = Configurations.State.WARNING;
 		}
 
@@ -503,10 +503,10 @@ public class CartController : MonoBehaviour
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
 				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				NotEnoughPopup.SetActive (false);
 				StorePopup.SetActive (true);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				HomeScene.home.state = Configurations.State.SHOPPING;
 		}
 
@@ -514,17 +514,17 @@ public class CartController : MonoBehaviour
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
 				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				NotEnoughPopup.SetActive (false);
 			
 				if (IndexPopup == 3) {
 						StorePopup.SetActive (true);
-						yield return new WaitForSeconds (1);
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 						CoinManager.action.gameState = Configurations.State.SHOPPING;
 				} else if (IndexPopup == 2) {
 						gameObject.SetActive (false);
 						levelSelectController.ConfirmPlayMenu.SetActive (true);
-						yield return new WaitForSeconds (1);												
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);												
 				}
 
 				HomeScene.home.state = Configurations.State.SHOPPING;
@@ -534,12 +534,12 @@ public class CartController : MonoBehaviour
 		{
 				CoinManager.action.gameState = Configurations.State.DELAY;
 				NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				NotEnoughPopup.SetActive (false);
 				
 				if (IndexPopup == 0) {
 						StorePopup.SetActive (true);
-						yield return new WaitForSeconds (1);
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 						CoinManager.action.gameState = Configurations.State.SHOPPING;
 				} else if (IndexPopup == 1) {
 						StartCoroutine (StartAnnounceDefeated (1f));
@@ -577,7 +577,7 @@ public class CartController : MonoBehaviour
 										NotEnoughPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 								}
 						}
-						yield return new WaitForSeconds (1);
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				}
 
 				if (popupindex == 1) {
@@ -592,7 +592,7 @@ public class CartController : MonoBehaviour
 				}
 
 				GetFreeCoinPopup.SetActive (true);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				HomeScene.home.state = Configurations.State.GETFREECOIN;
 		}
 
@@ -609,7 +609,7 @@ public class CartController : MonoBehaviour
 						} else if (popupindex == 2) {
 								StorePopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
 						}
-						yield return new WaitForSeconds (1);
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				}
 	
 				if (popupindex == 1) {
@@ -618,7 +618,7 @@ public class CartController : MonoBehaviour
 						StorePopup.SetActive (false);
 				}
 				GetFreeCoinPopup.SetActive (true);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				CoinManager.action.gameState = Configurations.State.GETFREECOIN;
 		}
 
@@ -637,12 +637,12 @@ public class CartController : MonoBehaviour
 		{
 				HomeScene.home.state = Configurations.State.DELAY;
 				GetFreeCoinPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 
 				if (popupidx < 3) {
 						GetFreeCoinPopup.SetActive (false);
 						StorePopup.SetActive (true);
-						yield return new WaitForSeconds (1);
+						yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 						HomeScene.home.state = Configurations.State.SHOPPING;
 				} else {
 						HomeScene.home.state = Configurations.State.NOTHING;
@@ -655,14 +655,14 @@ public class CartController : MonoBehaviour
 		{
 				CoinManager.action.gameState = Configurations.State.DELAY;
 				GetFreeCoinPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				GetFreeCoinPopup.SetActive (false);
 	
 				if (popupidx < 3) {
 			
 						if (IndexPopup == 0 || IndexPopup == 3) {
 								StorePopup.SetActive (true);
-								yield return new WaitForSeconds (1);
+								yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 								CoinManager.action.gameState = Configurations.State.SHOPPING;
 						} else if (IndexPopup == 1) {
 								StartCoroutine (StartAnnounceDefeated (1f));
@@ -814,7 +814,7 @@ public class CartController : MonoBehaviour
 		public IEnumerator Play_CloseAddExtraBubble ()
 		{
 				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				_10ExtraPopup.SetActive (false);
 				gameObject.SetActive (false);
 		}
@@ -823,11 +823,11 @@ public class CartController : MonoBehaviour
 		{
 				
 				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				_10ExtraPopup.SetActive (false);
 				ConfirmPopup.SetActive (true);
 				ConfirmPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 		}
 
 		public void CloseConfirmPopup ()
@@ -840,7 +840,7 @@ public class CartController : MonoBehaviour
 		{
 			
 				ConfirmPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				ConfirmPopup.SetActive (false);
 				gameObject.SetActive (false);
 		}
@@ -871,7 +871,7 @@ public class CartController : MonoBehaviour
 		IEnumerator Play_OpenAddExtraBubblePopup ()
 		{
 				_10ExtraPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 		}
 
 
@@ -910,7 +910,7 @@ public class CartController : MonoBehaviour
 				}
 
 				BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_SHOW_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 		}
 
 		public void CloseBuyBoosterPopup ()
@@ -921,7 +921,7 @@ public class CartController : MonoBehaviour
 		IEnumerator Play_CloseBuyBoosterPopup ()
 		{			
 				BuyBoosterPopup.GetComponent<Animator> ().Play (CoinManager.POPUP_HIDE_ANIMATION);
-				yield return new WaitForSeconds (1);
+				yield return new WaitForSeconds (CoinManager.POPUP_DELAY_TIME);
 				BuyBoosterPopup.SetActive (false);
 				gameObject.SetActive (false);
 
